@@ -1,0 +1,47 @@
+using UnityEngine;
+
+public class BigTriangle : Figure
+{
+    protected override void Awake()
+    {
+        base.Awake();
+
+        Type = FigureType.BigTriangle;
+        _spriteName = "bigTriangle";
+        _shape = new BigTriangleShape();
+    }
+
+    public override void Load()
+    {
+        base.Load();
+
+        var angle = Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight ? 0 : 180;
+        _objectSprite.Rotation = new Vector3(0, 0, angle);
+    }
+
+    /// <summary>
+    /// Flips the bounds offset for downward pieces, since the sprite is turned by 180 degrees.
+    /// </summary>
+    public override Vector3 GetUpperLeftCenter()
+    {
+        int Row, Col;
+
+        _shape.UpperLeftCell(out Row, out Col);
+        int orientCoeff = 1;
+        if (Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight)
+        {
+            _objectSprite.Rotation = new Vector3(0, 0, 0);
+        }
+        else
+        {
+            orientCoeff = -1;
+            _objectSprite.Rotation = new Vector3(0, 0, 180);
+        }
+
+
+        // The column offset is in half-cell steps because neighbouring triangles overlap by half a
+        // width; the row offset is measured from the middle of the first row.
+        var vec = _objectSprite.transform.position + orientCoeff * _objectSprite.GetBounds().center + new Vector3((Col - 1) * (Cell.Width / 2f), (0.5f - Row) * Cell.Height, 0);
+        return vec;
+    }
+}
