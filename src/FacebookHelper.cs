@@ -7,6 +7,7 @@ using Facebook.Unity;
 using NiceJson;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
+using Action = System.Action;
 
 /// <summary>
 /// Session, Graph API calls and the friend leaderboard are kept in the static User and Leaders.

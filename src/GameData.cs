@@ -176,7 +176,7 @@ internal class GameData
 		if(!_isLoaded)
 			return;
 		
-		Storage.Save(_playersData, "playersData");
+		Storage.Save(_playersData, "playersData", Storage.DataType.Binary);
 	}
 	
 	public void LoadFromFile(string filename = null)
@@ -186,7 +186,7 @@ internal class GameData
 		
 		// On either failure callback the tree is cleared, so every getter falls back to its
 		// default value.
-		Storage.Load(_playersData, "playersData",
+		Storage.Load(_playersData, "playersData", Storage.DataType.Binary,
 			e =>
 			{
 				_playersData.Clear();

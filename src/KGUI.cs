@@ -1,6 +1,7 @@
 using System;
 using Alpha;
 using UnityEngine;
+using Action = System.Action;
 
 /// <summary>
 /// Base for GUI elements; Start calls Load when nothing has loaded it yet.

@@ -2,7 +2,6 @@ using System.Xml;
 using UnityEngine;
 using System.Collections;
 using Alpha;
-using uxLib.Popups;
 
 
 /// <summary>

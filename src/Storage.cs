@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Xml;
-using Serialization;
 using uxLib;
 using UnityEngine;
 

@@ -24,7 +24,7 @@ internal class FBFriendIcon : KSlicedSprite
         _avatar = new GameObject("Avatar").AddComponent<SpriteRenderer>();
         _avatar.transform.parent = transform;
         _avatar.transform.localPosition = new Vector3(0, 17, -1);
-        _avatar.sprite = Sprite.Create(avatar, new Rect(0, 0, avatar.width, avatar.height), new Vector2(0.5f, 0.5f));
+        _avatar.sprite = UnityEngine.Sprite.Create(avatar, new Rect(0, 0, avatar.width, avatar.height), new Vector2(0.5f, 0.5f));
 
         _score = new GameObject("Score").AddComponent<KText>();
         _score.transform.parent = transform;
@@ -711,7 +711,7 @@ internal class StepsOutDialog : BaseDialog
 
         VideoOfferButton playButton = VideoOfferButton.Create(BUTTON_SIZE);
         // Any offer result other than Accepted closes the dialog as Negative.
-        playButton.OfferResult += delegate (GameOffer sender, GameOfferResultCode result)
+        playButton.OfferResult += delegate (object sender, GameOfferResultCode result)
         {
             if (result == GameOfferResultCode.Accepted)
             {

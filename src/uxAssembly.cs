@@ -1,4 +1,3 @@
-using Serialization;
 using uxLib.Assemblies;
 using uxLib.Ads;
 using uxLib.Facebook;
