@@ -27,10 +27,7 @@ public static class Program
                 data = args[i + 1];
             }
         }
-        Engine.DataPath = Path.GetFullPath(data);
-        Directory.CreateDirectory(Engine.DataPath);
-
-        Engine.Boot(typeof(Gameplay).Assembly, "StartScreen");
+        Boot(data);
 
         string line;
         while (!Engine.QuitRequested && (line = Console.In.ReadLine()) != null)
@@ -46,9 +43,19 @@ public static class Program
     }
 
     /// <summary>
+    /// Boots the game on its start screen with the given save folder.
+    /// </summary>
+    public static void Boot(string data)
+    {
+        Engine.DataPath = Path.GetFullPath(data);
+        Directory.CreateDirectory(Engine.DataPath);
+        Engine.Boot(typeof(Gameplay).Assembly, "StartScreen");
+    }
+
+    /// <summary>
     /// Runs one command; false ends the host.
     /// </summary>
-    private static bool Execute(string line)
+    public static bool Execute(string line)
     {
         if (line.Length == 0 || line.StartsWith("#"))
         {
