@@ -371,9 +371,9 @@ public abstract class Figure : AbstractFigure
     }
 
     /// <summary>
-    /// Lays the icons out in the Down direction, walking the shape grid in half-cell steps, then
-    /// restores the direction and rotation, since the icons are children of the sprite and turn
-    /// with it.
+    /// Lays the icons out in the Up direction (the one the sprite shows unturned, see Load), walking
+    /// the shape grid in half-cell steps, then restores the direction and rotation, since the icons
+    /// are children of the sprite and turn with it.
     /// </summary>
     public virtual void AddBlindSymbols()
     {
@@ -381,7 +381,7 @@ public abstract class Figure : AbstractFigure
 
         var prevDirection = Direction;
         var prevRotation = _objectSprite.Rotation;
-        Direction = FigureDirection.Down;
+        Direction = FigureDirection.Up;
 
         int upperLeftRow, upperLeftColumn;
         _shape.UpperLeftCell(out upperLeftRow, out upperLeftColumn);
@@ -424,7 +424,7 @@ public abstract class Figure : AbstractFigure
             spritePosition = spritePosition + new Vector3(-Cell.Width / 2f * upperLeftColumn, 0, 0);
         }
 
-        // Setting Direction to Down reshaped the shape, so it is reset to the saved direction
+        // Setting Direction to Up reshaped the shape, so it is reset to the saved direction
         // here.
         _shape.SetShape(prevDirection);
         Direction = prevDirection;
@@ -504,9 +504,10 @@ public abstract class Figure : AbstractFigure
                 _objectSprite.Color = Help.GetColor(FigureColor);
             if (_blindIconsList != null)
             {
+                // Icons switched off stay transparent, so a highlight does not bring them back.
                 foreach (var icon in _blindIconsList)
                 {
-                    icon.Color = value;
+                    icon.Color = GameData.Instance.ColorBlindEnabled ? value : Palette.Transparent;
                 }
             }
         }

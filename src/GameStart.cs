@@ -54,6 +54,9 @@ public static class GameStart
         controller.AddComponent<SceneController>();
         Object.DontDestroyOnLoad(controller);
 
+        // Buttons without a click of their own play this one when released.
+        KButton.ClickDefaultSfx = Resources.Load<AudioClip>(Audio.UIButtonSfx);
+
         SceneManager.sceneLoaded += OnSceneLoaded;
     }
 

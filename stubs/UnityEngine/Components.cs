@@ -202,9 +202,15 @@ namespace UnityEngine
     }
 
     /// <summary>A low-pass filter on an AudioSource: state only.</summary>
-    public class AudioLowPassFilter : Behaviour
+    public class AudioLowPassFilter : Behaviour, IDescribed
     {
         public float cutoffFrequency { get; set; } = 5000;
+
+        /// <summary>`lowpass &lt;cutoff&gt; Hz` while enabled, `lowpass off` otherwise.</summary>
+        public string Describe()
+        {
+            return enabled ? string.Format(CultureInfo.InvariantCulture, "lowpass {0:0} Hz", cutoffFrequency) : "lowpass off";
+        }
     }
 
     /// <summary>Number formats shared by the Describe() lines.</summary>
