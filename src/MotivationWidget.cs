@@ -201,7 +201,7 @@ public class MotivationWidget : UnityObject
 	/// </summary>
 	private FBUserData GetMinRecord(int curScore)
 	{
-		if (FB.IsLoggedIn)
+		if (FB.IsLoggedIn && FacebookHelper.Leaders != null)
 		{
 			for (var i = FacebookHelper.Leaders.Count - 1; i >= 0; i--)
 			{
@@ -225,7 +225,8 @@ public class MotivationWidget : UnityObject
 		}
 		else
 		{
-			// When not logged in the target comes from the bots instead.
+			// When not logged in, or while no friends' scores are loaded, the target comes from the
+			// bots instead.
 			var record = BotManager.Instance.GetMinMax(curScore);
 			return record;
 		}
