@@ -59,6 +59,10 @@ public class ServicesRuleTests
         Assert.Contains("PlayButton", start);
         Assert.DoesNotContain("removeAdsBtn", start);
         Assert.DoesNotContain("[ads] shown", start);
+
+        // Ads back on for the other tests of the shared game (GameData is internal to the game).
+        var data = typeof(Gameplay).Assembly.GetType("GameData");
+        data.GetProperty("AdsDisabled").SetValue(data.GetProperty("Instance").GetValue(null), false);
     }
 
     [Fact]
