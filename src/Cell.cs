@@ -243,7 +243,7 @@ public class Cell : UnityObject
 	{
 		get
 		{
-			Vector2 offset = new Vector2(Position.x, Position.y);
+			Vector2 offset = new Vector2(transform.position.x, transform.position.y);
 			if(Orientation == CellOrientation.Up)
 				offset += new Vector2(0, Height / 2);
 			else

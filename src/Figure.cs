@@ -238,7 +238,7 @@ public abstract class Figure : AbstractFigure
 
     /// <summary>
     /// Groups cells into connected pieces using a depth-first search. Links only go rightward, or
-    /// downward from a cell that points down, so neighbours are found only to the right or below.
+    /// downward from a cell that points up, so neighbours are found only to the right or below.
     /// The input list is emptied.
     /// </summary>
     protected void GenerateFragments(List<Cell> fragment)
@@ -267,7 +267,7 @@ public abstract class Figure : AbstractFigure
             int rowIndex = curCell.Row;
             int colIndex = curCell.Col;
 
-            var neighboards = fragment.FindAll(_x => (_x.Row == rowIndex + 1 && _x.Col == colIndex && curCell.Orientation == CellOrientation.Down) || (_x.Row == rowIndex && _x.Col == colIndex + 1));
+            var neighboards = fragment.FindAll(_x => (_x.Row == rowIndex + 1 && _x.Col == colIndex && curCell.Orientation == CellOrientation.Up) || (_x.Row == rowIndex && _x.Col == colIndex + 1));
             for (int i = 0; i < neighboards.Count; i++)
                 stack.Push(neighboards[i]);
         }
