@@ -29,7 +29,7 @@ public class SaveTests
             Assert.Contains("text \"Hexagon!\"", screens[3]);
             Assert.Contains("_curCount (100, 1069, -2.1) layer 0: text \"1\"", screens[3]);
             Assert.Contains("text \"Good luck!\"", screens[4]);
-            Assert.Contains("SingleTriangle (234, 685, -1)", screens[5]);
+            Assert.Contains("SingleTriangle (148, 685, -1)", screens[5]);
             Assert.DoesNotContain("TutorialDialog", screens[5]);
             Assert.Contains("  Level (", screens[6]);
             Assert.DoesNotContain("Tutorial", screens[6]);
@@ -53,7 +53,7 @@ public class SaveTests
             string screen = host.Play("wait 1", "tap PlayButton", "wait 2", "show");
 
             Assert.Contains("  Level (", screen);
-            Assert.Contains("SingleTriangle (234, 685, -1)", screen);
+            Assert.Contains("SingleTriangle (148, 685, -1)", screen);
             Assert.Contains("Rhombus (320, 537, -1)", screen);
             Assert.Contains("Pacman (95, 228, -11)", screen);
             Assert.Contains("Hexagon (245, 228, -11)", screen);
