@@ -101,10 +101,10 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Random numbers from a fixed seed, so host runs repeat.</summary>
+    /// <summary>Random numbers, seeded anew each run as in Unity.</summary>
     public static class Random
     {
-        private static readonly System.Random _random = new System.Random(12345);
+        private static readonly System.Random _random = new System.Random();
 
         /// <summary>An int in [min, max) (min when max &lt;= min).</summary>
         public static int Range(int min, int max)
