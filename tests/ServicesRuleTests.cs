@@ -40,22 +40,24 @@ public class ServicesRuleTests
     {
         string id = uxAssembly.Instance.IAP_RemoveAds.Id;
         uxLib.InAppPurchases.uxIapManager.Instance.MarkOwned(id);
-        string bought = game.Play("wait 1", "tap removeAdsBtn", "wait 1", "show");
+        string inGame = game.Play("wait 1", "tap PlayButton", "wait 2", "show");
+        if (inGame.Contains("TutorialLevel ("))
+        {
+            // The tutorial's first popup closes on the back key.
+            game.Play("back", "wait 1");
+        }
+        Assert.Contains("figurePanel (320, 228, -10)", inGame);
+
+        // Bought from the pause dialog: the banner goes and the belt moves down.
+        string bought = game.Play("tap optionButton", "wait 1", "tap removeAds", "wait 1", "show");
         Assert.Contains("[store] purchase " + id + ": owned", bought);
         Assert.Contains("[ads] banner hidden", bought);
         Assert.Contains("Purchase successful!", bought);
-        Assert.DoesNotContain("removeAdsBtn", bought);
+        Assert.Contains("figurePanel (320, 168, -10)", bought);
 
-        string inGame = game.Play("tap Ok", "wait 1", "tap PlayButton", "wait 2", "show");
-        Assert.DoesNotContain("[ads] banner shown", inGame);
-        Assert.Contains("figurePanel (320, 198, -10)", inGame);
-
-        // Back to the start screen: the tutorial's popup first, then pause, quit, and the result's back.
-        if (inGame.Contains("TutorialLevel ("))
-        {
-            game.Play("back", "wait 1");
-        }
-        string start = game.Play("back", "wait 1", "tap quitButton#2", "wait 1", "tap quitButton", "wait 2", "show");
+        // Ok closes the pause dialog too; back on the start screen (pause, quit, then the result's
+        // back) the remove-ads button is gone.
+        string start = game.Play("tap Ok", "wait 1", "tap optionButton", "wait 1", "tap quitButton#2", "wait 1", "tap quitButton", "wait 2", "show");
         Assert.Contains("PlayButton", start);
         Assert.DoesNotContain("removeAdsBtn", start);
         Assert.DoesNotContain("[ads] shown", start);
