@@ -15,7 +15,7 @@ public class BigTriangle : Figure
     {
         base.Load();
 
-        var angle = Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight ? 0 : 180;
+        var angle = Direction == FigureDirection.Up || Direction == FigureDirection.DownLeft || Direction == FigureDirection.DownRight ? 0 : 180;
         _objectSprite.Rotation = new Vector3(0, 0, angle);
     }
 
@@ -28,7 +28,7 @@ public class BigTriangle : Figure
 
         _shape.UpperLeftCell(out Row, out Col);
         int orientCoeff = 1;
-        if (Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight)
+        if (Direction == FigureDirection.Up || Direction == FigureDirection.DownLeft || Direction == FigureDirection.DownRight)
         {
             _objectSprite.Rotation = new Vector3(0, 0, 0);
         }

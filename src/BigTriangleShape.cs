@@ -33,7 +33,7 @@ public class BigTriangleShape : AbstractShape
     public override void SetShape(FigureDirection direction)
     {
         // Only the Type is changed; orientations stay as set in the constructor.
-        if ((direction == FigureDirection.Up) || (direction == FigureDirection.UpLeft) || (direction == FigureDirection.UpRight))
+        if ((direction == FigureDirection.Up) || (direction == FigureDirection.DownLeft) || (direction == FigureDirection.DownRight))
         {
             Shape[0, 0].Type = CellType.Free;
             Shape[0, 1].Type = CellType.Full;

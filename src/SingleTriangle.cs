@@ -22,7 +22,7 @@ public class SingleTriangle : Figure
     {
         base.Load();
 
-        var angle = Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight ? 0 : 180;
+        var angle = Direction == FigureDirection.Up || Direction == FigureDirection.DownLeft || Direction == FigureDirection.DownRight ? 0 : 180;
         _objectSprite.Rotation = new Vector3(0, 0, angle);
     }
 
@@ -32,7 +32,7 @@ public class SingleTriangle : Figure
 
         transform.position = position;
         int orientCoeff = 1;
-        if (Direction == FigureDirection.Up || Direction == FigureDirection.UpLeft || Direction == FigureDirection.UpRight)
+        if (Direction == FigureDirection.Up || Direction == FigureDirection.DownLeft || Direction == FigureDirection.DownRight)
         {
             _objectSprite.Rotation = new Vector3(0, 0, 0);
         }

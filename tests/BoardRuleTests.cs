@@ -59,6 +59,9 @@ public class BoardRuleTests
         Assert.Equal("u", Grid(new SingleTriangleShape(), FigureDirection.UpRight));
         Assert.Equal(".u./udu", Grid(new BigTriangleShape(), FigureDirection.Up));
         Assert.Equal("dud/.d.", Grid(new BigTriangleShape(), FigureDirection.Down));
+        // One turn of a big triangle points it the other way.
+        Assert.Equal("dud/.d.", Grid(new BigTriangleShape(), FigureDirection.UpRight));
+        Assert.Equal(".u./udu", Grid(new BigTriangleShape(), FigureDirection.DownRight));
 
         // A tap turns the piece once however often it comes while turning; its first cell moves
         // from the top left to the top middle.
