@@ -201,6 +201,7 @@ public class Gameplay : UnityObject, ISerializable
                         // Replays the same level number, and a session save still takes priority
                         // there.
                         LoadLevel(LevelNum);
+                        Help.ShowBanner();
                     }
                 }));
                 break;

@@ -43,6 +43,8 @@ public class Level : UnityObject, IBackCatcher
 
     protected int _steps;
 
+    private Coroutine _timer;
+
 
 
     protected void Awake()
@@ -257,8 +259,10 @@ public class Level : UnityObject, IBackCatcher
             {
                 if (res == DialogResult.Negative)
                 {
-                    // A new enumerator is passed here, not the running one.
-                    StopCoroutine(Timer());
+                    if (_timer != null)
+                    {
+                        StopCoroutine(_timer);
+                    }
                     Gameplay.Instance.GameOver(FailReason.BackButton);
                 }
             }));
@@ -289,7 +293,7 @@ public class Level : UnityObject, IBackCatcher
     {
         if (_steps == 0)
         {
-            StartCoroutine(Timer());
+            _timer = StartCoroutine(Timer());
         }
         _steps++;
         Field.OnStepMade();
@@ -338,7 +342,7 @@ public class Level : UnityObject, IBackCatcher
         State = GameState.Game;
         if (startTimer)
         {
-            StartCoroutine(Timer());
+            _timer = StartCoroutine(Timer());
         }
     }
 

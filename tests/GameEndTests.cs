@@ -90,7 +90,7 @@ public class GameEndTests
         using (var host = new HostRun())
         {
             var screens = PlaySession(host, Session(3, 30), "drag figurePanel/Trapeze 320 535", "wait 3", "tap optionButton", "wait 10", "show",
-                "tap playButton", "wait 2", "show", "tap optionButton", "wait 1", "tap quitButton#2", "wait 1", "show");
+                "tap playButton", "wait 2", "show", "wait 0.5", "tap optionButton", "wait 1", "tap quitButton#2", "wait 3", "show");
             string pause = screens[1];
             Assert.Contains("\"Pause\"", pause);
             foreach (var part in new[] { "sound_icon", "music_icon", "night_icon", "\"Remove ads\"", "\"Restore purchase\"",
@@ -101,7 +101,9 @@ public class GameEndTests
             Assert.Contains("text \"27\"", pause);
             Assert.Contains("text \"25\"", screens[2]);
             Assert.DoesNotContain("\"Pause\"", screens[2]);
+            // Quit stops the clock: it still shows 25 behind the result dialog.
             Assert.Contains("\"Result\"", screens[3]);
+            Assert.Contains("label (386, 1069, -2) layer 0: text \"25\"", screens[3]);
         }
     }
 

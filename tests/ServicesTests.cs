@@ -17,15 +17,18 @@ public class ServicesTests
     {
         using (var host = new HostRun())
         {
-            string[] screens = host.Play("wait 1", "tap removeAdsBtn", "wait 1", "show", "tap Ok", "wait 1", "show",
+            string[] screens = host.Play("wait 1", "tap removeAdsBtn", "back", "show", "wait 1", "show", "tap Ok", "wait 1", "show",
                 "tap Settings", "wait 1", "tap restorePurchase", "wait 1", "show").Split("--- screen ---");
             Assert.Contains("[store] purchase com.example.game.iap.noads: not paid", screens[0]);
-            Assert.Contains("WaitingDialog", screens[1]);
-            Assert.Contains("Something goes wrong...", screens[1]);
-            Assert.DoesNotContain("WaitingDialog", screens[2]);
-            Assert.Contains("removeAdsBtn", screens[2]);
-            Assert.Contains("[store] restore: nothing to restore", screens[2]);
-            Assert.Contains("Something goes wrong...", screens[3]);
+            // Until the store answers the dialog waits, and the back key does not close it.
+            Assert.Contains("text \"Please wait...\"", screens[1]);
+            Assert.Contains("sprite spinner", screens[1]);
+            Assert.Contains("WaitingDialog", screens[2]);
+            Assert.Contains("Something goes wrong...", screens[2]);
+            Assert.DoesNotContain("WaitingDialog", screens[3]);
+            Assert.Contains("removeAdsBtn", screens[3]);
+            Assert.Contains("[store] restore: nothing to restore", screens[3]);
+            Assert.Contains("Something goes wrong...", screens[4]);
         }
     }
 
@@ -64,8 +67,11 @@ public class ServicesTests
             Assert.Contains("figurePanel (320, 228, -10)", first);
             Assert.DoesNotContain("[tapdaq]", first);
 
-            string second = host.Play("wait 3");
+            // The second session; a game ended from the pause dialog and played again lifts the new belt too.
+            string second = host.Play("wait 3", "tap PlayButton", "wait 2", "back", "wait 1", "tap quitButton#2", "wait 1",
+                "tap playButton", "wait 2", "show");
             Assert.Contains("[ads] banner shown at Bottom\n[tapdaq] interstitial loaded (default)\n[tapdaq] interstitial shown (default)", second);
+            Assert.Contains("figurePanel (320, 228, -10)", second);
 
             var saved = new DataTree();
             saved.SetBoolean("IsFirstSession", false);

@@ -13,7 +13,7 @@ using UnityEngine.Hosting;
 public static class Program
 {
     /// <summary>
-    /// Frames a drag takes from the touch to the lift.
+    /// Frames a drag or a hold takes from the touch to the end of the move.
     /// </summary>
     private const int DragSteps = 6;
 
@@ -72,8 +72,16 @@ public static class Program
                 Tap(Rest(line));
                 break;
             case "drag":
-                Drag(string.Join(" ", words.Skip(1).Take(words.Length - 3)),
-                     new Vector3(Number(words[words.Length - 2]), Number(words[words.Length - 1]), 0f));
+            case "hold":
+                if (Hold(string.Join(" ", words.Skip(1).Take(words.Length - 3)),
+                         new Vector3(Number(words[words.Length - 2]), Number(words[words.Length - 1]), 0f))
+                    && words[0] == "drag")
+                {
+                    Lift();
+                }
+                break;
+            case "lift":
+                Lift();
                 break;
             case "back":
                 Engine.PressKey(KeyCode.Escape);
@@ -121,12 +129,16 @@ public static class Program
         Engine.Frame();
     }
 
-    private static void Drag(string name, Vector3 to)
+    /// <summary>
+    /// Touches the object and moves the finger to the world point over a few frames, keeping it down;
+    /// false when the touch does not land.
+    /// </summary>
+    private static bool Hold(string name, Vector3 to)
     {
         var target = Find(name);
         if (target == null || !TouchDevice.Down(target))
         {
-            return;
+            return false;
         }
 
         Engine.Frame();
@@ -137,6 +149,14 @@ public static class Program
             TouchDevice.MoveTo(new Vector3(from.x + (to.x - from.x) * t, from.y + (to.y - from.y) * t, 0f));
             Engine.Frame();
         }
+        return true;
+    }
+
+    /// <summary>
+    /// Lifts the finger that is down, if any.
+    /// </summary>
+    private static void Lift()
+    {
         TouchDevice.Up();
         Engine.Frame();
     }
@@ -218,6 +238,11 @@ public static class Program
             if (drawn.Length > 0)
             {
                 text.Append(": ").Append(string.Join("; ", drawn));
+            }
+            float angle = (float)Math.Round(entry.Object.transform.rotation.eulerAngles.z, 1) % 360f;
+            if (angle != 0f)
+            {
+                text.AppendFormat(CultureInfo.InvariantCulture, " rot {0:0.#}", angle);
             }
             text.Append('\n');
         }

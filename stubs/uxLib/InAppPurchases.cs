@@ -1,9 +1,11 @@
 // Stand-in for uxLib's in-app purchases module (namespace uxLib.InAppPurchases): the store answers
-// unpaid, so purchase and restore call back not succeeded with no product, unless a test has marked
-// the product owned.
+// unpaid half a second later, as a store's sheet takes a moment, so purchase and restore call back
+// not succeeded with no product, unless a test has marked the product owned.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using UnityEngine;
 
 namespace uxLib.InAppPurchases
 {
@@ -72,16 +74,40 @@ namespace uxLib.InAppPurchases
         {
             var owned = product != null && _owned.ContainsKey(product.Id);
             Console.WriteLine("[store] purchase {0}: {1}", product == null ? "none" : product.Id, owned ? "owned" : "not paid");
-            if (callback != null)
-                callback(this, new IapEventArgs(owned, owned ? new[] { product } : new uxIapProduct[0]));
+            AnswerLater(callback, new IapEventArgs(owned, owned ? new[] { product } : new uxIapProduct[0]));
         }
 
         public void RestorePurchases(EventHandler<IapEventArgs> callback)
         {
             var owned = _owned.Values.ToList();
             Console.WriteLine("[store] restore: {0}", owned.Count == 0 ? "nothing to restore" : string.Join(", ", owned.Select(p => p.Id)));
-            if (callback != null)
-                callback(this, new IapEventArgs(owned.Count > 0, owned));
+            AnswerLater(callback, new IapEventArgs(owned.Count > 0, owned));
+        }
+
+        /// <summary>The store's object that carries its answers to a later frame.</summary>
+        private sealed class Store : MonoBehaviour
+        {
+        }
+
+        private Store _store;
+
+        private void AnswerLater(EventHandler<IapEventArgs> callback, IapEventArgs args)
+        {
+            if (callback == null)
+                return;
+            if (_store == null)
+            {
+                var store = new GameObject("uxIapStore");
+                UnityEngine.Object.DontDestroyOnLoad(store);
+                _store = store.AddComponent<Store>();
+            }
+            _store.StartCoroutine(Answer(callback, args));
+        }
+
+        private IEnumerator Answer(EventHandler<IapEventArgs> callback, IapEventArgs args)
+        {
+            yield return new WaitForSeconds(0.5f);
+            callback(this, args);
         }
     }
 }
