@@ -1,13 +1,13 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity.FB): a local sign-in service. Init always
 // succeeds, log-in signs in one local user, and the Graph calls answer from an in-memory store (the
 // user, blank pictures, the scores posted). Log-in answers inside the call; a Graph answer comes back
-// on the next frame, as the real SDK's web request does, through the SDK's own object.
+// on the next frame, as the real SDK's web request does.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using UnityEngine;
+using UnityEngine.Hosting;
 
 namespace Facebook.Unity
 {
@@ -85,28 +85,7 @@ namespace Facebook.Unity
             Console.WriteLine("[facebook] {0} {1} -> {2}", method, query,
                 result.Error == null ? "ok" : "error: " + result.Error);
             if (callback != null)
-            {
-                if (_plugin == null)
-                {
-                    var sdk = new GameObject("UnityFacebookSDKPlugin");
-                    UnityEngine.Object.DontDestroyOnLoad(sdk);
-                    _plugin = sdk.AddComponent<Plugin>();
-                }
-                _plugin.StartCoroutine(AnswerNextFrame(callback, result));
-            }
-        }
-
-        /// <summary>The SDK's object that carries its web requests.</summary>
-        private sealed class Plugin : MonoBehaviour
-        {
-        }
-
-        private static Plugin _plugin;
-
-        private static IEnumerator AnswerNextFrame(FacebookDelegate<IGraphResult> callback, Result result)
-        {
-            yield return null;
-            callback(result);
+                Engine.Later(null, () => callback(result));
         }
 
         private static Result Answer(string query, HttpMethod method, IDictionary<string, string> form)

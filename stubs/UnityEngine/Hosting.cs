@@ -1,6 +1,7 @@
 // Stand-in for Unity's player loop (UnityEngine.Hosting, no Unity counterpart): the hooks the host
 // program and the tests use to boot the game, run frames, press keys and send app-lifecycle messages.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -72,6 +73,34 @@ namespace UnityEngine.Hosting
         public static void Quit()
         {
             EngineCore.Quit();
+        }
+
+        /// <summary>
+        /// For the service stand-ins: calls the answer once the coroutine wait is over (null: the next
+        /// frame; or a WaitForSeconds), as a web request or a store answers on a later frame.
+        /// </summary>
+        internal static void Later(object wait, Action answer)
+        {
+            if (_services == null)
+            {
+                var services = new GameObject("Services");
+                UnityEngine.Object.DontDestroyOnLoad(services);
+                _services = services.AddComponent<ServicesObject>();
+            }
+            _services.StartCoroutine(Answer(wait, answer));
+        }
+
+        /// <summary>The object that carries the service stand-ins' answers.</summary>
+        private sealed class ServicesObject : MonoBehaviour
+        {
+        }
+
+        private static ServicesObject _services;
+
+        private static IEnumerator Answer(object wait, Action answer)
+        {
+            yield return wait;
+            answer();
         }
 
         /// <summary>Root objects of all loaded scenes (DontDestroyOnLoad included), in creation order.</summary>

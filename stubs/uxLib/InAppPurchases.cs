@@ -2,10 +2,10 @@
 // unpaid half a second later, as a store's sheet takes a moment, so purchase and restore call back
 // not succeeded with no product, unless a test has marked the product owned.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Hosting;
 
 namespace uxLib.InAppPurchases
 {
@@ -84,30 +84,10 @@ namespace uxLib.InAppPurchases
             AnswerLater(callback, new IapEventArgs(owned.Count > 0, owned));
         }
 
-        /// <summary>The store's object that carries its answers to a later frame.</summary>
-        private sealed class Store : MonoBehaviour
-        {
-        }
-
-        private Store _store;
-
         private void AnswerLater(EventHandler<IapEventArgs> callback, IapEventArgs args)
         {
-            if (callback == null)
-                return;
-            if (_store == null)
-            {
-                var store = new GameObject("uxIapStore");
-                UnityEngine.Object.DontDestroyOnLoad(store);
-                _store = store.AddComponent<Store>();
-            }
-            _store.StartCoroutine(Answer(callback, args));
-        }
-
-        private IEnumerator Answer(EventHandler<IapEventArgs> callback, IapEventArgs args)
-        {
-            yield return new WaitForSeconds(0.5f);
-            callback(this, args);
+            if (callback != null)
+                Engine.Later(new WaitForSeconds(0.5f), () => callback(this, args));
         }
     }
 }
