@@ -638,7 +638,9 @@ public class CarrouselMenu : KGUI
 	public void SnapTo (int i, float time, Action callback = null)
 	{
 		// Speed is chosen so the move takes about the given time. A time of 0 gives infinite
-		// speed.
+		// speed, which lands at once. A snap still running is replaced.
+		if(this._snaping != null)
+			this.StopCoroutine(this._snaping);
 		this._snaping = this.StartCoroutine(Snap(i, Mathf.Abs(this._positions[i]) / time, callback));
 	}
 
@@ -655,13 +657,13 @@ public class CarrouselMenu : KGUI
 	/// </summary>
 	private IEnumerator Snap (int toElement, float speed, Action callback = null)
 	{
-		// Moves at a fixed speed until the target is within DeadZone, then lands exactly on zero.
-		// The loop exits once the offset reaches 0.
+		// Moves at a fixed speed until the target is within DeadZone or one frame's step, then lands
+		// exactly on zero. The loop exits once the offset reaches 0.
 		if (this._positions[toElement] > 0)
 		{
 			while (this._positions[toElement] > 0)
 			{
-				if (this._positions[toElement] > DeadZone)
+				if (this._positions[toElement] > Math.Max(DeadZone, speed * Time.deltaTime))
 				{
 					this.Scroll(-speed * Time.deltaTime);
 				}
@@ -676,7 +678,7 @@ public class CarrouselMenu : KGUI
 		{
 			while (this._positions[toElement] < 0)
 			{
-				if (this._positions[toElement] < -DeadZone)
+				if (this._positions[toElement] < -Math.Max(DeadZone, speed * Time.deltaTime))
 				{
 					this.Scroll(speed * Time.deltaTime);
 				}

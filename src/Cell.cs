@@ -322,6 +322,9 @@ public class Cell : UnityObject
 			StopAllActions();
 			Color newColor = Help.GetCellColor(Orientation == CellOrientation.Up);
 			SetStartColor(newColor);
+			// A locked cell stays darkened to half its RGB, as Locked sets it.
+			if(Locked)
+				newColor = new Color(newColor.r/2, newColor.g/2, newColor.b/2, newColor.a);
 			RunAction(new ActionColorTo(newColor, Help.ThemeTransitionTime));
 			if(_stroke != null)
 			{

@@ -368,13 +368,13 @@ public static class FacebookHelper {
             newLeaders.Add(User);
         }
 
-        // This sort is needed because User.Score may exceed its server entry and User may have
-        // been appended at the end.
-        newLeaders.Sort();
         Leaders = newLeaders;
 
         // Runs after Leaders is replaced. The higher of the local best and the server score wins.
         SynchronizeScore();
+        // This sort is needed because User.Score may exceed its server entry and User may have
+        // been appended at the end; it follows the sync, which may raise User.Score.
+        newLeaders.Sort();
         _requestScoresCoroutine = null;
 
         if (callback != null)

@@ -252,9 +252,11 @@ public class Field : UnityObject
         writer.WriteAttributeString("RowCount", RowCount.ToString());
         writer.WriteAttributeString("ColCount", ColCount.ToString());
 		StringBuilder cells = new StringBuilder(string.Empty, RowCount * ColCount);
-        // Enumerating a 2D array goes row by row, matching the order Load reads Cells in.
+        // Enumerating a 2D array goes row by row, matching the order Load reads Cells in; cells
+        // past the loaded RowCount and ColCount are left out, as Load reads only those.
         foreach(Cell cell in _field)
-            cells.Append(cell.Active ? 1 : 0);
+            if(cell.Row < RowCount && cell.Col < ColCount)
+                cells.Append(cell.Active ? 1 : 0);
         writer.WriteAttributeString("Cells", ((StringBuilder)cells).ToString());
 		writer.WriteStartElement("Objects");
 		for (int i = 0; i < RowCount; i++)

@@ -159,8 +159,8 @@ public abstract class Figure : AbstractFigure
         float interval = 0.15f;
         var dirs = Enum.GetValues(typeof(FigureDirection));
         // Works out the next direction now, but applies it only when the rotation animation ends.
-        // It always steps in one direction, even when clockwise is false.
-        var tmp = ((int)Direction + 1) % dirs.Length;
+        // A counter-clockwise turn steps back one direction.
+        var tmp = ((int)Direction + (clockwise ? 1 : dirs.Length - 1)) % dirs.Length;
         RunAction(Help.BounceAction(1.2f, 1f, 1f));
 
         _objectSprite.RunAction(
@@ -237,9 +237,9 @@ public abstract class Figure : AbstractFigure
     }
 
     /// <summary>
-    /// Groups cells into connected pieces using a depth-first search. Links only go rightward, or
-    /// downward from a cell that points up, so neighbours are found only to the right or below.
-    /// The input list is emptied.
+    /// Groups cells into connected pieces using a depth-first search. Links go sideways, downward
+    /// from a cell that points up and upward from a cell that points down. The input list is
+    /// emptied.
     /// </summary>
     protected void GenerateFragments(List<Cell> fragment)
     {
@@ -267,7 +267,8 @@ public abstract class Figure : AbstractFigure
             int rowIndex = curCell.Row;
             int colIndex = curCell.Col;
 
-            var neighboards = fragment.FindAll(_x => (_x.Row == rowIndex + 1 && _x.Col == colIndex && curCell.Orientation == CellOrientation.Up) || (_x.Row == rowIndex && _x.Col == colIndex + 1));
+            var neighboards = fragment.FindAll(_x => (_x.Row == rowIndex + 1 && _x.Col == colIndex && curCell.Orientation == CellOrientation.Up) || (_x.Row == rowIndex && _x.Col == colIndex + 1)
+                || (_x.Row == rowIndex - 1 && _x.Col == colIndex && curCell.Orientation == CellOrientation.Down) || (_x.Row == rowIndex && _x.Col == colIndex - 1));
             for (int i = 0; i < neighboards.Count; i++)
                 stack.Push(neighboards[i]);
         }

@@ -283,6 +283,9 @@ public class FigurePanel : UnityObject
                                                   FigureColor randomColor = FigureColor.None)
     {
         AbstractFigure figure = null;
+        // An Anti type is made as its base type, seven places before it in the enum.
+        if ((int) type > 6)
+            type = (AbstractFigure.FigureType) ((int) type - 7);
         switch (type)
         {
             case AbstractFigure.FigureType.SingleTriangle:
@@ -307,7 +310,7 @@ public class FigurePanel : UnityObject
                 figure = new GameObject(type.ToString()).AddComponent<Hexagon>();
                 break;
         }
-        // There is no case for Anti types or any other type, so figure would stay null.
+        // Anti types were folded to their base types above, so every type has a case.
         figure.transform.parent = transform;
         figure.OnDrop += Gameplay.Instance.CurLevel.Field.OnFigureDropped;
         figure.OnPanChange += Gameplay.Instance.CurLevel.Field.OnFigurePanChanged;
@@ -348,10 +351,10 @@ public class FigurePanel : UnityObject
     protected AbstractFigure CreateRandomFigure()
     {
         AbstractFigure.FigureType type = GetRandomType();
-        // Folds type values above 6 back down by 6. This assumes that is where the Anti types sit
-        // in the enum order.
+        // Folds type values above 6 back down by 7, from each Anti type to its base type. This
+        // assumes that is where the Anti types sit in the enum order.
         if ((int) type > 6)
-            type = (AbstractFigure.FigureType) ((int) type - 6);
+            type = (AbstractFigure.FigureType) ((int) type - 7);
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
         FigureColor cind = GetRandomColor();
         var figure = CreateAbstractFigure(type, dir, cind);

@@ -107,7 +107,7 @@ internal class GameData
 		{
 			// Only a real change is stored and raises ThemeChanged, so setting the same value
 			// never restarts theme animations.
-			if (isDarkTheme != value)
+			if (IsDarkTheme != value)
 			{
 				isDarkTheme = value;
 				_playersData.SetBoolean("IsDarkTheme", value);

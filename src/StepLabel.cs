@@ -146,6 +146,8 @@ internal class StepLabel : UnityObject
             // after about 1.4 s.
             _addStepLabel.Text = val > 0 ? "+" + val : val.ToString();
             Color color = val > 0 ? Palette.GreenUI : Palette.PinkUI;
+            // An earlier +N still fading is stopped, so its fade does not hide this one.
+            _addStepLabel.StopAllActions();
             _addStepLabel.RunAction(new ActionSequence(
                                             new ActionColorTo(color, 0.1f),
                                             new ActionDelay(1f),

@@ -66,12 +66,12 @@ public static class Storage
                 break;
 
             case DataType.XML:
-                using (var writer = XmlWriter.Create(tempStream))
+                using (var writer = XmlWriter.Create(tempStream, new XmlWriterSettings { CloseOutput = true }))
                 {
                     instance.Serialize(writer);
                 }
-                // The XmlWriter may leave the stream open, so it is closed before the file is
-                // moved.
+                // The writer closes the stream, also when Serialize throws, so a later save can
+                // make the _tmp file again; this close only repeats it.
                 tempStream.Close();
                 break;
 
@@ -151,7 +151,7 @@ public static class Storage
                     break;
 
                 case DataType.XML:
-                    using (var reader = XmlReader.Create(stream))
+                    using (var reader = XmlReader.Create(stream, new XmlReaderSettings { CloseInput = true }))
                     {
                         instance.Deserialize(reader);
                     }

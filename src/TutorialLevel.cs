@@ -219,8 +219,9 @@ internal class TutorialLevel : Level
             case "Figure":
                 int figInd = int.Parse(parts[1]);
                 var figureL = FigureStack.GetFigure(figInd);
-                // Placing this figure also advances the script. The handler is never removed here,
-                // so each pointer at the figure adds another one.
+                // Placing this figure also advances the script. A handler left by an earlier pointer
+                // at the figure is taken off first, so a placement advances it once.
+                figureL.Placed -= new System.Action(NextAction);
                 figureL.Placed += new System.Action(NextAction);
 
                 return FigureStack.GetFigure(figInd).gameObject;
@@ -243,6 +244,7 @@ internal class TutorialLevel : Level
             case "Figure":
                 int figInd = int.Parse(parts[1]);
                 var figureL = FigureStack.GetFigure(figInd);
+                figureL.Placed -= new System.Action(NextAction);
                 figureL.Placed += new System.Action(NextAction);
 
                 return FigureStack.GetFigurePosition(figInd);

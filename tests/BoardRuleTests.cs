@@ -77,6 +77,11 @@ public class BoardRuleTests
             Vector3 firstCell = figure.GetUpperLeftCenter() - sprite.position;
             Assert.Equal(0f, firstCell.x, 1);
             Assert.Equal(Cell.Height / 2, firstCell.y, 1);
+
+            // A counter-clockwise turn steps the direction back with the picture.
+            figure.Turn(false);
+            _game.Play("wait 0.3");
+            Assert.Equal(FigureDirection.Up, figure.Direction);
         }
         finally
         {
@@ -240,6 +245,14 @@ public class BoardRuleTests
             var rhombus = Assert.IsType<Rhombus>(field[5, 8].Content);
             Assert.Same(rhombus, field[6, 8].Content);
             Assert.Equal(FigureDirection.Down, rhombus.Direction);
+
+            // A hexagon without its top left cell: one pacman, though its bottom left cells link
+            // to the rest only rightward of the first cell.
+            Figure hexagon = Field.CreateFigure(Type.Hexagon, FigureColor.Yellow, FigureDirection.Up);
+            hexagon.Place(field, 7, 6);
+            hexagon.Split(new List<Cell> { field[7, 6] }, false, true);
+            var fivePiece = Assert.IsType<Pacman>(field[8, 6].Content);
+            Assert.Same(fivePiece, field[7, 7].Content);
         }
         finally
         {

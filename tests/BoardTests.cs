@@ -54,6 +54,14 @@ public class BoardTests
             Assert.Contains("sprite stroke", game);
             Assert.Equal(3, Regex.Matches(game, "_objectSprite").Count);
             Assert.Contains("label (386, 1069, -2) layer 0: text \"60\"", game);
+
+            // A level giving all its chance to the Anti rhombus fills the belt with rhombi.
+            File.WriteAllText(Path.Combine(host.DataPath, "session.dat"), "<Level><MaxSeconds>60</MaxSeconds><FigureStack><Count>3</Count>"
+                + "<Colors><c>100</c></Colors><Figures>" + string.Concat(Enumerable.Repeat("<f>0</f>", 8)) + "<f>100</f></Figures></FigureStack>"
+                + "<Field RowCount=\"10\" ColCount=\"13\" Cells=\"" + Cells + "\"></Field></Level>");
+            game = host.Play("wait 1", "tap PlayButton", "wait 2", "show");
+            Assert.DoesNotContain("ERROR", game);
+            Assert.Equal(3, Regex.Matches(game, "  Rhombus \\(").Count);
         }
     }
 

@@ -111,6 +111,14 @@ public class ServicesRuleTests
         Assert.Equal(0f, items[0].transform.localPosition.x, 3);
         Assert.Equal("item0 0", changes[changes.Count - 1]);
 
+        // A snap whose last step would pass the centre lands on it; a time of 0 lands at once.
+        menu.SnapTo(1, 0.25f);
+        Frames(15);
+        Assert.Equal(0f, items[1].transform.localPosition.x, 3);
+        menu.SnapTo(3, 0f);
+        Engine.Frame();
+        Assert.Equal(0f, items[3].transform.localPosition.x, 3);
+
         UnityEngine.Object.Destroy(menu.gameObject);
         Engine.Frame();
     }

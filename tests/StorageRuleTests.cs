@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Xml;
+using UnityEngine;
 using Xunit;
 
 [Collection("game")]
@@ -69,6 +71,36 @@ public class StorageRuleTests
         Assert.False(Storage.FileExists("backup"));
         Assert.True(Storage.Load(tree, "backup", Storage.DataType.Binary));
         Assert.Equal(5, tree.GetInt32("Value", 0));
+
+        // A corrupted XML file is let go after the failed read, so it can be read again.
+        File.WriteAllText(FilePath("broken"), "<Data><");
+        Assert.False(Storage.Load(tree, "broken", Storage.DataType.XML, false));
+        Assert.False(Storage.Load(tree, "broken", Storage.DataType.XML, false));
+        Storage.Delete("broken");
+    }
+
+    [Fact]
+    public void FieldSavesTheCellsItLoaded()
+    {
+        // A field smaller than the board's thirteen columns writes back just its own cells.
+        var field = new GameObject("Field").AddComponent<Field>();
+        try
+        {
+            var reader = XmlReader.Create(new StringReader("<Field RowCount=\"2\" ColCount=\"3\" Cells=\"011110\"></Field>"));
+            reader.MoveToContent();
+            field.Load(reader);
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text))
+            {
+                field.Save(writer);
+            }
+            Assert.Contains("Cells=\"011110\"", text.ToString());
+        }
+        finally
+        {
+            UnityEngine.Object.Destroy(field.gameObject);
+            _game.Play("wait 0.1");
+        }
     }
 
     [Fact]
