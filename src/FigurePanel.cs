@@ -351,10 +351,6 @@ public class FigurePanel : UnityObject
     protected AbstractFigure CreateRandomFigure()
     {
         AbstractFigure.FigureType type = GetRandomType();
-        // Folds type values above 6 back down by 7, from each Anti type to its base type. This
-        // assumes that is where the Anti types sit in the enum order.
-        if ((int) type > 6)
-            type = (AbstractFigure.FigureType) ((int) type - 7);
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
         FigureColor cind = GetRandomColor();
         var figure = CreateAbstractFigure(type, dir, cind);

@@ -71,8 +71,7 @@ public static class Storage
                     instance.Serialize(writer);
                 }
                 // The writer closes the stream, also when Serialize throws, so a later save can
-                // make the _tmp file again; this close only repeats it.
-                tempStream.Close();
+                // make the _tmp file again.
                 break;
 
             default:
@@ -155,7 +154,6 @@ public static class Storage
                     {
                         instance.Deserialize(reader);
                     }
-                    stream.Close();
                     break;
 
                 default:

@@ -78,7 +78,7 @@ public class BoardRuleTests
             Assert.Equal(0f, firstCell.x, 1);
             Assert.Equal(Cell.Height / 2, firstCell.y, 1);
 
-            // A counter-clockwise turn steps the direction back with the picture.
+            // A counter-clockwise turn steps the direction back.
             figure.Turn(false);
             _game.Play("wait 0.3");
             Assert.Equal(FigureDirection.Up, figure.Direction);
@@ -246,8 +246,8 @@ public class BoardRuleTests
             Assert.Same(rhombus, field[6, 8].Content);
             Assert.Equal(FigureDirection.Down, rhombus.Direction);
 
-            // A hexagon without its top left cell: one pacman, though its bottom left cells link
-            // to the rest only rightward of the first cell.
+            // A hexagon without its top left cell: one pacman, though its bottom left cells reach
+            // the rest only through links to the left.
             Figure hexagon = Field.CreateFigure(Type.Hexagon, FigureColor.Yellow, FigureDirection.Up);
             hexagon.Place(field, 7, 6);
             hexagon.Split(new List<Cell> { field[7, 6] }, false, true);
