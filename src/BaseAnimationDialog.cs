@@ -26,7 +26,7 @@ public class BaseAnimationDialog : Dialog
 				_back.Load ("Atlases/UI Data/UI", "Rect");
 				_back.Color = _shadowColor;
 				_back.Size = SceneController.Instance.tk2dCamera.ScreenExtents.size;
-				_back.Layer = 8;
+				_back.Layer = LAYER;
 				_back.Position = Help.ScreenCenter;
 			}
 			return _back;

@@ -24,7 +24,7 @@ public abstract class BaseDialog : BaseAnimationDialog
 	protected void Preload()
 	{
 		panel = new GameObject("Content").AddComponent<StackPanel>();
-		panel.Layer = 8;
+		panel.Layer = LAYER;
 		panel.Offset = 25;
 		panel.Load();
 	}
@@ -32,7 +32,7 @@ public abstract class BaseDialog : BaseAnimationDialog
 	protected virtual  void Load(Color bgColor, string titleText)
 	{
 		base.Load();
-		gameObject.layer = 8;
+		gameObject.layer = LAYER;
 
 		title = new GameObject("_title").AddComponent<KText>();
 		title.FontPath = "Fonts/Nunito-Regular";
@@ -41,7 +41,7 @@ public abstract class BaseDialog : BaseAnimationDialog
 		title.SpacingY = 25;
 		title.Color = Color.black;
 		title.Load();
-		title.Layer = 8;
+		title.Layer = LAYER;
 
 		Vector2 bgSize = panel.Size;
 		bgSize.x = DIALOG_WIDTH;
@@ -69,14 +69,14 @@ public abstract class BaseDialog : BaseAnimationDialog
 		bkg.Size = bgSize;
 		bkg.transform.parent = transform;
 		bkg.Position = new Vector3(0, 0, -11);
-		bkg.Layer = 8;
+		bkg.Layer = LAYER;
 
 
 		closeButton = new GameObject("closeBtn").AddComponent<KSpriteButton>();
 		closeButton.NormalSpritePath = "cross";
 		closeButton.CollectionPath = "Atlases/UI Data/UI";
 		closeButton.Load();
-		closeButton.Layer = 8;
+		closeButton.Layer = LAYER;
 		closeButton.transform.parent = bkg.transform;
 		
 		closeButton.OnPressed+= (sender, e) => 

@@ -41,7 +41,7 @@ public class VideoOfferButton : GameOffer
     {
         base.Load();
         _button.Load(_btnSize, Palette.PinkUI, OfferAtlas, "video-icon");
-        _button.Layer = 8;
+        _button.Layer = Dialog.LAYER;
 
         _button.OnPressed += (object sender, EventArgs args) =>
         {

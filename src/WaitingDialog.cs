@@ -28,13 +28,13 @@ public class WaitingDialog : BaseAnimationDialog {
         Size = new Vector2(Help.ScreenSize.x * 0.95f, 500f);
         
         _bkg = new GameObject("Back").AddComponent<KMesh>();
-        _bkg.Layer = 8;
+        _bkg.Layer = LAYER;
         _bkg.transform.parent = transform;
         _bkg.transform.localPosition = new Vector3(0f, 0f, -1f);
         _bkg.Load(Size, Color.white);
 
         _text = new GameObject("Test").AddComponent<KText>();
-        _text.gameObject.layer = 8;
+        _text.gameObject.layer = LAYER;
         _text.FontPath = "Fonts/Nunito-Bold";
         _text.FontSize = 35;
         _text.MaxWidth = Size.x * 0.9f;
@@ -49,7 +49,7 @@ public class WaitingDialog : BaseAnimationDialog {
         _indicator.transform.parent = _bkg.transform;
         _indicator.transform.localPosition = new Vector3(0f, -60f, -0.1f);
         _indicator.transform.localScale = new Vector3(1f, 1f, 1f);
-        _indicator.LayerId = 8;
+        _indicator.LayerId = LAYER;
         _indicator.Color = Color.black;
 
         _button = new GameObject("Ok").AddComponent<KSlicedButton>();
@@ -60,7 +60,7 @@ public class WaitingDialog : BaseAnimationDialog {
         _button.Load(new Vector2(250, 80), Palette.VioletUI);
         _button.transform.parent = _bkg.transform;
         _button.transform.localPosition = new Vector3(0, -Size.y*0.5f + 100f, -0.1f);
-        _button.Layer = 8;
+        _button.Layer = LAYER;
         // The OK button stays hidden until a result arrives, so the dialog cannot be dismissed
         // while the purchase is still pending.
         _button.gameObject.SetActive(false);

@@ -550,7 +550,7 @@ public class ResultDialog : BaseDialog
         FBButton fbButton = new GameObject("fbButton").AddComponent<FBButton>();
         fbButton.Load(new Vector2((DIALOG_WIDTH - 50) / 4, 75));
         fbButton.transform.parent = this.bkg.transform;
-        fbButton.Layer = 8;
+        fbButton.Layer = LAYER;
         // Puts the button against the background's top-left edge, 87 units in from the left side.
         fbButton.Position = new Vector3(-bkg.Size.x / 2 + 87, bkg.Size.y / 2 - fbButton.Size.y / 2, -0.1f);
     }
@@ -569,12 +569,12 @@ public class ResultDialog : BaseDialog
         titleLabel.Load();
         titleLabel.transform.parent = panel.transform;
         titleLabel.Position = new Vector3(0, panel.Size.y / 2 - titleLabel.Size.y + 7, -12);
-        titleLabel.Layer = 8;
+        titleLabel.Layer = LAYER;
         KSprite scoreIcon = new GameObject("icon").AddComponent<KSprite>();
         scoreIcon.Load("Atlases/UI Data/UI", "score_icon");
         scoreIcon.transform.parent = panel.transform;
         scoreIcon.Position = new Vector3(0, 7, -1);
-        scoreIcon.Layer = 8;
+        scoreIcon.Layer = LAYER;
         scoreIcon.Color = titleColor;
         KText scoreLabel = new GameObject("score").AddComponent<KText>();
         scoreLabel.FontPath = "Fonts/Nunito-Regular";
@@ -584,7 +584,7 @@ public class ResultDialog : BaseDialog
         scoreLabel.Load();
         scoreLabel.transform.parent = panel.transform;
         scoreLabel.Position = new Vector3(scoreIcon.Position.x, scoreLabel.Size.y / 2 - panel.Size.y / 2 + 20, -12);
-        scoreLabel.Layer = 8;
+        scoreLabel.Layer = LAYER;
         if (withMedal)
         {
             KSprite medalIcon = new GameObject("medal").AddComponent<KSprite>();
@@ -593,7 +593,7 @@ public class ResultDialog : BaseDialog
             // The medal is centred on the block's left edge, overlapping the block's border by
             // about three quarters of its height.
             medalIcon.Position = new Vector3(-panel.Size.x / 2, panel.Size.y / 2 - medalIcon.Size.y / 4, -1);
-            medalIcon.Layer = 8;
+            medalIcon.Layer = LAYER;
         }
         return panel;
     }
@@ -610,7 +610,7 @@ public class ResultDialog : BaseDialog
         }
         KGUI backPanel = new GameObject("leaderboard").AddComponent<KGUI>();
         backPanel.Size = new Vector2(DIALOG_WIDTH - 50, 230);
-        backPanel.Layer = 8;
+        backPanel.Layer = LAYER;
         Vector2 iconSize = new Vector2(backPanel.Size.x / 4, 170);
         List<FBUserData> data = new List<FBUserData>();
         if (FacebookHelper.Leaders == null)
@@ -650,7 +650,7 @@ public class ResultDialog : BaseDialog
                 new Texture2D((int)FacebookHelper.DEFAULT_AVATAR_SIZE.x, (int)FacebookHelper.DEFAULT_AVATAR_SIZE.y) : data[i].Picture;
             userIcon.Load(userAvatar, data[i].Score, data[i].Name, colors[i], iconSize);
             userIcon.transform.parent = backPanel.transform;
-            userIcon.Layer = 8;
+            userIcon.Layer = LAYER;
             userIcon.Position = new Vector3(currentHor, -5, -0.1f);
             if (i == 0)
             {
@@ -697,14 +697,14 @@ internal class StepsOutDialog : BaseDialog
         text.Text = "Watch short video and get extra time!";
         text.MaxWidth = Help.TargetScreenSize.x * 0.7f;
         text.Load();
-        text.Layer = 8;
+        text.Layer = LAYER;
         text.Position = new Vector3(0, 0, -1);
         this.panel.AddChild(text);
 
         KSprite stepIcon = new GameObject("stepIcon").AddComponent<KSprite>();
         stepIcon.Load("Atlases/UI Data/UI", "step_icon");
         stepIcon.transform.parent = stepCount.transform;
-        stepIcon.Layer = 8;
+        stepIcon.Layer = LAYER;
         // The icon is a child of stepCount so it moves with the later -60 shift; it sits to the
         // right of the number at about 0.83 of its width.
         stepIcon.transform.localPosition = new Vector3(stepCount.Size.x / 1.2f, -stepIcon.Size.y / 4, -1);
@@ -759,7 +759,7 @@ internal class TutorialDialog : BaseAnimationDialog
         _bkg.Load(new Vector2(Help.TargetScreenSize.x, Help.TargetScreenSize.y / 4.5f), _bgColor);
         _bkg.transform.parent = this.transform;
         _bkg.Position = new Vector3(0, 0, -11);
-        _bkg.Layer = 8;
+        _bkg.Layer = LAYER;
         // The collider spans the whole screen rather than just the banner, so a tap anywhere
         // closes the tutorial.
         BoxCollider2D collider = _bkg.gameObject.AddComponent<BoxCollider2D>();
@@ -778,7 +778,7 @@ internal class TutorialDialog : BaseAnimationDialog
         // The title sits in the upper quarter of the banner, and the tap hint near its bottom
         // edge.
         this._title.Position = new Vector3(0, _bkg.Size.y / 4 + _title.Size.y / 3, -.1f);
-        this._title.Layer = 8;
+        this._title.Layer = LAYER;
         this._title.SortingOrder = 1;
 
         this._text = new GameObject("text").AddComponent<KText>();
@@ -791,7 +791,7 @@ internal class TutorialDialog : BaseAnimationDialog
         this._text.Load();
         this._text.transform.parent = this._bkg.transform;
         this._text.Position = new Vector3(0, 0, -.1f);
-        this._text.Layer = 8;
+        this._text.Layer = LAYER;
         this._text.SortingOrder = 1;
 
         KText _tapText = new GameObject("_tapText").AddComponent<KText>();
@@ -804,7 +804,7 @@ internal class TutorialDialog : BaseAnimationDialog
         _tapText.Load();
         _tapText.transform.parent = this._bkg.transform;
         _tapText.Position = new Vector3(0, -_bkg.Size.y / 2 + _tapText.Size.y, -.1f);
-        _tapText.Layer = 8;
+        _tapText.Layer = LAYER;
         _tapText.SortingOrder = 1;
     }
 
