@@ -472,7 +472,7 @@ public class CarrouselMenu : KGUI
 		{
 			// Indexes are re-derived from the wrapped offsets. For example, 250 / 100 rounds to 2.
 			// They feed the per-item z depth.
-			this._indexes[i] = System.Convert.ToInt32(Math.Round((double)(this._positions[i] / DistanceStep)));
+			this._indexes[i] = System.Convert.ToInt32(Math.Round(this._positions[i] / DistanceStep));
 		}
 		this.CheckSelectedIndex();
 

@@ -213,7 +213,7 @@ public class Field : UnityObject
 	
 	public void OnFigurePanChanged(AbstractFigure figure, Vector3 panDelta)
 	{
-		Vector2 upperLeftPos = (Vector2)figure.GetUpperLeftCenter();
+		Vector2 upperLeftPos = figure.GetUpperLeftCenter();
 		int row, col;
 		bool success = GetIndex(upperLeftPos, out row, out col);
 		if(success)
@@ -257,7 +257,7 @@ public class Field : UnityObject
         foreach(Cell cell in _field)
             if(cell.Row < RowCount && cell.Col < ColCount)
                 cells.Append(cell.Active ? 1 : 0);
-        writer.WriteAttributeString("Cells", ((StringBuilder)cells).ToString());
+        writer.WriteAttributeString("Cells", cells.ToString());
 		writer.WriteStartElement("Objects");
 		for (int i = 0; i < RowCount; i++)
 		{

@@ -174,7 +174,7 @@ internal class HexagonManager : UnityObject
     /// </summary>
     protected virtual void CheckFigure(List<Cell> hexagon, Figure figure)
     {
-        List<Cell> openCells = new List<Cell>(figure.Cells.Cast<Cell>().ToList());
+        List<Cell> openCells = new List<Cell>(figure.Cells);
         foreach (Cell cell in figure.Cells)
         {
             if (hexagon.Contains(cell))
@@ -188,7 +188,7 @@ internal class HexagonManager : UnityObject
         }
         else
         {
-            foreach (Cell c in figure.Cells.Cast<Cell>())
+            foreach (Cell c in figure.Cells)
                 c.ClearContent();
             figure.Crumble();
         }

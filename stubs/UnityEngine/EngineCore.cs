@@ -289,7 +289,7 @@ namespace UnityEngine
                 Type type = line.ResolveType();
                 object target = type == typeof(GameObject) ? go
                     : type == typeof(Transform) ? go._transform
-                    : (object)AddComponent(go, type);
+                    : AddComponent(go, type);
                 line.Apply(target);
             }
             go.suspendAwake = false;
