@@ -98,8 +98,7 @@ public abstract class AbstractObject : UnityObject
         _shape.UpperLeftCell(out row, out col);
 		// Moves from the sprite's position to the centre of the upper-left shape cell: half a
 		// width per column, one height per row.
-		Vector3 objectUpperMostLeftCenter = _objectSprite.transform.position + new Vector3((col - 1) * (Cell.Width / 2), (0.5f - row) * Cell.Height, 0);
-		return objectUpperMostLeftCenter;
+		return _objectSprite.transform.position + new Vector3((col - 1) * (Cell.Width / 2), (0.5f - row) * Cell.Height, 0);
     }
 
     protected override void OnDestroy()

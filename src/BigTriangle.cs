@@ -41,7 +41,6 @@ public class BigTriangle : Figure
 
         // The column offset is in half-cell steps because neighbouring triangles overlap by half a
         // width; the row offset is measured from the middle of the first row.
-        var vec = _objectSprite.transform.position + orientCoeff * _objectSprite.GetBounds().center + new Vector3((Col - 1) * (Cell.Width / 2f), (0.5f - Row) * Cell.Height, 0);
-        return vec;
+        return _objectSprite.transform.position + orientCoeff * _objectSprite.GetBounds().center + new Vector3((Col - 1) * (Cell.Width / 2f), (0.5f - Row) * Cell.Height, 0);
     }
 }

@@ -57,8 +57,7 @@ class BotManager
                     _bots[i].Name = _botsData.GetString(i+".Name", _botNames[i]);
                     _bots[i].Score = _botsData.GetInt32(i+".Score", _startScore[i]);
 
-                    Texture2D tex = Resources.Load<Texture2D>("Bots/bot_" + i);
-                    _bots[i].Picture = tex;
+                    _bots[i].Picture = Resources.Load<Texture2D>("Bots/bot_" + i);
                 }
             }
             return _bots;
@@ -104,8 +103,7 @@ class BotManager
     public FBUserData GetUser(int score)
     {
         FBUserData user = new FBUserData();
-        Texture2D tex = Resources.Load<Texture2D>("Bots/player");
-        user.Picture = tex;
+        user.Picture = Resources.Load<Texture2D>("Bots/player");
         user.Score = score;
         user.Name = "Player";
 

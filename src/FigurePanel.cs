@@ -344,8 +344,7 @@ public class FigurePanel : UnityObject
         AbstractFigure.FigureType type = GetRandomType();
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
         FigureColor cind = GetRandomColor();
-        var figure = CreateAbstractFigure(type, dir, cind);
-        return figure;
+        return CreateAbstractFigure(type, dir, cind);
     }
 
     protected AbstractFigure CreateRandomFigure()
@@ -353,8 +352,7 @@ public class FigurePanel : UnityObject
         AbstractFigure.FigureType type = GetRandomType();
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
         FigureColor cind = GetRandomColor();
-        var figure = CreateAbstractFigure(type, dir, cind);
-        return figure;
+        return CreateAbstractFigure(type, dir, cind);
     }
 
     public void Save(XmlWriter writer)

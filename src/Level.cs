@@ -239,9 +239,8 @@ public class Level : UnityObject, IBackCatcher
 
     protected void LoadUpperPanel()
     {
-        int maxSeconds = MaxSeconds;
         _limitLabel = new GameObject("stepLabel").AddComponent<StepLabel>();
-        _limitLabel.Load(maxSeconds);
+        _limitLabel.Load(MaxSeconds);
         _limitLabel.transform.parent = transform;
         _limitLabel.Position = new Vector3(
                 0, _hexagonManager.Position.y, -1);

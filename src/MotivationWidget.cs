@@ -226,8 +226,7 @@ public class MotivationWidget : UnityObject
 		else
 		{
 			// When not logged in, or no Facebook scores are loaded, the target comes from the bots.
-			var record = BotManager.Instance.GetMinMax(curScore);
-			return record;
+			return BotManager.Instance.GetMinMax(curScore);
 		}
         
 		return null;

@@ -60,8 +60,7 @@ internal class TutorialLevel : Level
         {
             if (reader.NodeType == XmlNodeType.Element)
             {
-                var name = reader.Name;
-                switch (name)
+                switch (reader.Name)
                 {
                     case "Lock":
                         Lock(reader);
