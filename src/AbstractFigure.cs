@@ -81,10 +81,10 @@ public abstract class AbstractFigure : AbstractObject
             case Gesture.GestureState.Began:
                 var cam = Camera.main;
 
-                var vec = cam.ScreenToWorldPoint(_pan.ScreenPosition);
+                var fingerPosition = cam.ScreenToWorldPoint(_pan.ScreenPosition);
                 // Position is relative to the parent, and the piece is lifted 150 units above the
                 // finger so it stays visible; z of -1 draws it in front.
-                var pos = vec - transform.parent.position + new Vector3(0, 150, -1);
+                var pos = fingerPosition - transform.parent.position + new Vector3(0, 150, -1);
 
                 // Progress starts as the jump from the old position to the finger, so a cancelled
                 // drag can subtract it and land back where it began.

@@ -115,9 +115,9 @@ public abstract class AbstractObject : UnityObject
 		_isTurning = true;
         // Each 60° step moves the direction back by one; the modulo wraps it, and a negative
         // result is raised by the enum length.
-        int quadItCount = (int)angle / 60;
+        int stepCount = (int)angle / 60;
         Array DirectionValues = Enum.GetValues(typeof(FigureDirection));
-        int nextDirection = ((int)Direction - quadItCount) % DirectionValues.Length;
+        int nextDirection = ((int)Direction - stepCount) % DirectionValues.Length;
         if(nextDirection < 0)
             nextDirection += DirectionValues.Length;
         // Direction changes only after the animation time plus a small margin, so the shape

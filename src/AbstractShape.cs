@@ -72,8 +72,8 @@ public abstract class AbstractShape
                     }
 
                     var fieldCell = field[curRow, curCol];
-                    var cellStrStruct = Shape[i, j];
-                    if (fieldCell.Locked || cellStrStruct.Orientation != fieldCell.Orientation
+                    var shapeCell = Shape[i, j];
+                    if (fieldCell.Locked || shapeCell.Orientation != fieldCell.Orientation
                         || fieldCell.Type == CellType.Inactive || (fieldCell.Type == CellType.Full && fieldCell.Content != null && fieldCell.Content is Figure))
                     {
                         return false;

@@ -24,9 +24,9 @@ public class BigTriangle : Figure
     /// </summary>
     public override Vector3 GetUpperLeftCenter()
     {
-        int Row, Col;
+        int row, col;
 
-        _shape.UpperLeftCell(out Row, out Col);
+        _shape.UpperLeftCell(out row, out col);
         int orientCoeff = 1;
         if (Direction == FigureDirection.Up || Direction == FigureDirection.DownLeft || Direction == FigureDirection.DownRight)
         {
@@ -41,6 +41,6 @@ public class BigTriangle : Figure
 
         // The column offset is in half-cell steps because neighbouring triangles overlap by half a
         // width; the row offset is measured from the middle of the first row.
-        return _objectSprite.transform.position + orientCoeff * _objectSprite.GetBounds().center + new Vector3((Col - 1) * (Cell.Width / 2f), (0.5f - Row) * Cell.Height, 0);
+        return _objectSprite.transform.position + orientCoeff * _objectSprite.GetBounds().center + new Vector3((col - 1) * (Cell.Width / 2f), (0.5f - row) * Cell.Height, 0);
     }
 }

@@ -164,8 +164,8 @@ public class Cell : UnityObject
 	{
 		_sprite = gameObject.AddComponent<KSprite>();
 		// The sprite depends on Orientation, so Orientation must be set before Load is called.
-		string sprite = (Orientation == CellOrientation.Up) ? "cell_up" : "cell_down";
-		_sprite.Load("Atlases/UI Data/UI", sprite);
+		string spriteName = (Orientation == CellOrientation.Up) ? "cell_up" : "cell_down";
+		_sprite.Load("Atlases/UI Data/UI", spriteName);
 		_startColor = Help.GetCellColor(Orientation == CellOrientation.Up);
 		_sprite.Color = _startColor;
 	}
@@ -212,13 +212,13 @@ public class Cell : UnityObject
 	/// <summary>
     /// Заполняет ячейку объектом
 	/// </summary>
-	/// <param name='_obj'>
+	/// <param name='obj'>
     /// Объект для размещения в ячейке
 	/// </param>
-	public void Fill(AbstractObject _obj)
+	public void Fill(AbstractObject obj)
 	{
 		Type = CellType.Full;
-		Content = _obj;
+		Content = obj;
 	}
 
 	/// <summary>
@@ -243,12 +243,12 @@ public class Cell : UnityObject
 	{
 		get
 		{
-			Vector2 offset = new Vector2(transform.position.x, transform.position.y);
+			Vector2 vertex = new Vector2(transform.position.x, transform.position.y);
 			if(Orientation == CellOrientation.Up)
-				offset += new Vector2(0, Height / 2);
+				vertex += new Vector2(0, Height / 2);
 			else
-				offset -= new Vector2(0, Height / 2);
-			return offset;
+				vertex -= new Vector2(0, Height / 2);
+			return vertex;
 		}
 	}
 	
@@ -266,8 +266,8 @@ public class Cell : UnityObject
 		float y = transform.position.y;
 		// Sector 0 keeps the transform position; sectors 1 and 2 shift by 11 and 19 units toward
 		// the triangle's centre, in opposite directions for Up and Down.
-		int quad = (int) (angle / 60) % 3;
-		if (quad == 1)
+		int sector = (int) (angle / 60) % 3;
+		if (sector == 1)
 		{
 			if (Orientation == CellOrientation.Up)
 			{
@@ -278,7 +278,7 @@ public class Cell : UnityObject
 				x -= xOffsetFromGap;
 				y -= yOffset;
 			}
-		} else if (quad == 2)
+		} else if (sector == 2)
 		{
 			if (Orientation == CellOrientation.Up)
 			{

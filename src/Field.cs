@@ -90,15 +90,15 @@ public class Field : UnityObject
         string cells = reader.GetAttribute("Cells");
 		// Cells holds one character per cell, row by row; '1' marks an active cell and anything
 		// else an inactive one.
-		int k = 0;
+		int cellIndex = 0;
 		// _field was sized in Awake, so RowCount and ColCount from the XML must not exceed that
 		// size.
 		for (int i = 0; i < RowCount; i++)
         {
             for (int j = 0; j < ColCount; j++)
             {
-				_field[i, j].Active = cells[k] == '1' ? true : false;
-				k++;
+				_field[i, j].Active = cells[cellIndex] == '1' ? true : false;
+				cellIndex++;
             }
         }
 		// Reads up to the closing Field element, so the reader ends positioned there.
@@ -131,11 +131,11 @@ public class Field : UnityObject
 		AbstractFigure.FigureType type = (AbstractFigure.FigureType)int.Parse(reader.GetAttribute("type"));
 		int row = int.Parse(reader.GetAttribute("row"));
 		int col = int.Parse(reader.GetAttribute("col"));
-		int _color = 0;
-		int _direction = 0;
-		_color = int.Parse(reader.GetAttribute("color"));
-		_direction = int.Parse(reader.GetAttribute("direction"));
-		CreateFigure(type, (FigureColor)_color, (FigureDirection)_direction).Place(this, row, col);
+		int color = 0;
+		int direction = 0;
+		color = int.Parse(reader.GetAttribute("color"));
+		direction = int.Parse(reader.GetAttribute("direction"));
+		CreateFigure(type, (FigureColor)color, (FigureDirection)direction).Place(this, row, col);
 	}
 	
 	public static Figure CreateFigure(AbstractFigure.FigureType type, FigureColor color, FigureDirection direction)
@@ -293,8 +293,8 @@ public class Field : UnityObject
 	private void CalculateCoherenceZones()
 	{
 		CoherenceLists.Clear();
-		Stack<Cell> colorZoneQueue = new Stack<Cell>();
-		int curCoherenceList = -1;
+		Stack<Cell> colorZoneStack = new Stack<Cell>();
+		int curCoherenceIndex = -1;
 
 		// Sorting by row and column makes zone numbering stable: each new zone starts from the
 		// upper-left remaining figure cell.
@@ -302,19 +302,19 @@ public class Field : UnityObject
 		sortedFigures.Sort(Cell.CompareByRowCol);
 		while (sortedFigures.Count > 0)
 		{
-			if (colorZoneQueue.Count == 0)
+			if (colorZoneStack.Count == 0)
 			{
-				colorZoneQueue.Push(sortedFigures[0]);
+				colorZoneStack.Push(sortedFigures[0]);
 				
 				CoherenceLists.Add(new List<Cell>());
-				curCoherenceList++;
+				curCoherenceIndex++;
 			}
-			Cell curCell = colorZoneQueue.Pop();
+			Cell curCell = colorZoneStack.Pop();
 			// A cell can be pushed more than once through different neighbours; duplicates are
 			// skipped.
-			if(CoherenceLists[curCoherenceList].Contains(curCell))
+			if(CoherenceLists[curCoherenceIndex].Contains(curCell))
 				continue;
-			CoherenceLists[curCoherenceList].Add(curCell);
+			CoherenceLists[curCoherenceIndex].Add(curCell);
 			sortedFigures.Remove(curCell);
 			
 			int cellRow = curCell.Row;
@@ -324,7 +324,7 @@ public class Field : UnityObject
 			// or above for Down, with the same figure colour.
 			List<Cell> newCells = sortedFigures.FindAll(_x => (((Figure)_x.Content).FigureColor == ((Figure)curCell.Content).FigureColor) && (((curCell.Orientation == CellOrientation.Up && _x.Row == cellRow + 1 && _x.Col == cellCol) || (curCell.Orientation == CellOrientation.Down && _x.Row == cellRow - 1 && _x.Col == cellCol) || (_x.Row == cellRow && _x.Col == cellCol + 1) || (_x.Row == cellRow && _x.Col == cellCol - 1))));
 			for (int i = 0; i < newCells.Count; i++)
-				colorZoneQueue.Push(newCells[i]);
+				colorZoneStack.Push(newCells[i]);
 		}
 	}
     public void Lock(bool val)

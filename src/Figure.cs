@@ -66,14 +66,14 @@ public abstract class Figure : AbstractFigure
                     }
 
                     var fieldCell = field[curRow, curCol];
-                    var cellStrStruct = _shape[row, col];
-                    if (fieldCell.Locked || cellStrStruct.Orientation != fieldCell.Orientation
+                    var shapeCell = _shape[row, col];
+                    if (fieldCell.Locked || shapeCell.Orientation != fieldCell.Orientation
                         || fieldCell.Type == CellType.Inactive || (fieldCell.Type == CellType.Full && fieldCell.Content != null && fieldCell.Content is Figure))
                     {
                         IsPlacebleAtCurCells = false;
                     }
 
-                    if (fieldCell.Type != CellType.Inactive && cellStrStruct.Orientation == fieldCell.Orientation)
+                    if (fieldCell.Type != CellType.Inactive && shapeCell.Orientation == fieldCell.Orientation)
                     {
                         Cells.Add(fieldCell);
                     }
@@ -119,7 +119,7 @@ public abstract class Figure : AbstractFigure
     {
         ClearHighlightedCells();
         Cells = new List<Cell>();
-        var levelMap = Gameplay.Instance.CurLevel;
+        var level = Gameplay.Instance.CurLevel;
         _pan.StateChanged -= OnPanStateChanged;
         _tap.Tapped -= OnTap;
         UnityEngine.Object.Destroy(_tap);
@@ -135,7 +135,7 @@ public abstract class Figure : AbstractFigure
 
         // The anchor is the target cell, but the parent is the sorted first cell; these differ
         // when the target is not the top-left of the shape.
-        var mainCell = levelMap.Field[fieldRow, fieldCol];
+        var mainCell = level.Field[fieldRow, fieldCol];
         transform.parent = Cells[0].transform;
         SetPosition(mainCell);
 
@@ -145,8 +145,8 @@ public abstract class Figure : AbstractFigure
     public override void ReturnToStack()
     {
         // The stack draws pieces smaller; e.g. a cell width of 65 gives scale 0.5.
-        var x = Cell.Width / 130f;
-        _objectSprite.Scale = new Vector3(x, x, 1);
+        var stackScale = Cell.Width / 130f;
+        _objectSprite.Scale = new Vector3(stackScale, stackScale, 1);
         base.ReturnToStack();
     }
 
@@ -160,7 +160,7 @@ public abstract class Figure : AbstractFigure
         var dirs = Enum.GetValues(typeof(FigureDirection));
         // Works out the next direction now, but applies it only when the rotation animation ends.
         // A counter-clockwise turn steps back one direction.
-        var tmp = ((int)Direction + (clockwise ? 1 : dirs.Length - 1)) % dirs.Length;
+        var nextDirection = ((int)Direction + (clockwise ? 1 : dirs.Length - 1)) % dirs.Length;
         RunAction(Help.BounceAction(1.2f, 1f, 1f));
 
         _objectSprite.RunAction(
@@ -168,7 +168,7 @@ public abstract class Figure : AbstractFigure
                 (new Alpha.ActionRotateBy(new Vector3(0, 0, toAngle), interval)),
                 (new Alpha.ActionCallFunc(delegate(Alpha.IActionTarget _x)
                     {
-                        Direction = (FigureDirection)tmp;
+                        Direction = (FigureDirection)nextDirection;
                         _isTurning = false;
                     }))
                 )
@@ -247,21 +247,21 @@ public abstract class Figure : AbstractFigure
 
         var fragments = new List<List<Cell>>();
         var stack = new Stack<Cell>();
-        int stackCount = -1;
+        int fragmentIndex = -1;
         while (fragment.Count > 0)
         {
             if (stack.Count == 0)
             {
                 stack.Push(fragment[0]);
                 fragments.Add(new List<Cell>());
-                stackCount++;
+                fragmentIndex++;
             }
             var curCell = stack.Pop();
             // A cell can be pushed twice by two neighbours; the second copy is skipped.
-            if (fragments[stackCount].Contains(curCell))
+            if (fragments[fragmentIndex].Contains(curCell))
                 continue;
 
-            fragments[stackCount].Add(curCell);
+            fragments[fragmentIndex].Add(curCell);
             fragment.Remove(curCell);
 
             int rowIndex = curCell.Row;
@@ -349,7 +349,7 @@ public abstract class Figure : AbstractFigure
         fig.Cells = fragment;
         fig.IsSplited = false;
 
-        fig.transform.parent = fragment[0].transform; ;
+        fig.transform.parent = fragment[0].transform;
         fig.SetPosition(fragment[0]);
         foreach (var item in fragment)
             item.Fill(fig);
@@ -387,8 +387,8 @@ public abstract class Figure : AbstractFigure
         int upperLeftRow, upperLeftColumn;
         _shape.UpperLeftCell(out upperLeftRow, out upperLeftColumn);
 
-        var invisiblePosition = (GetUpperLeftCenter() - _objectSprite.transform.position) + new Vector3(0, 0, -0.1f);
-        var spritePosition = invisiblePosition;
+        var startPosition = (GetUpperLeftCenter() - _objectSprite.transform.position) + new Vector3(0, 0, -0.1f);
+        var spritePosition = startPosition;
 
         for (int y = 0; y < _shape.Rows; ++y)
         {
@@ -419,7 +419,7 @@ public abstract class Figure : AbstractFigure
                 spritePosition = spritePosition + new Vector3(Cell.Width / 2f, 0, 0);
             }
 
-            spritePosition = new Vector3(invisiblePosition.x, spritePosition.y - Cell.Height, -0.1f);
+            spritePosition = new Vector3(startPosition.x, spritePosition.y - Cell.Height, -0.1f);
             // Moves left by the first column's offset so later rows line up with the starting
             // column.
             spritePosition = spritePosition + new Vector3(-Cell.Width / 2f * upperLeftColumn, 0, 0);

@@ -75,7 +75,7 @@ public class FigurePanel : UnityObject
                     SkipButton.StopAction(_skipRotation);
                 _skipRotation = new ActionSequence(
                     new ActionEaseExponentialOut(new ActionRotateBy(new Vector3(0f, 0f, -180f), 1f)),
-                    new ActionCallFunc(fu => { _skipRotation = null; }));
+                    new ActionCallFunc(_x => { _skipRotation = null; }));
                 SkipButton.RunAction(_skipRotation);
             }
         };
@@ -107,8 +107,8 @@ public class FigurePanel : UnityObject
         // centres at xmin+50, xmin+150 and xmin+250.
         _xmin = -Size.x/2 + Offset;
         _xmax = Size.x/2 - Offset - SkipButton.Size.x*2;
-        float step = Size.x - 2*Offset - SkipButton.Size.x*1.5f;
-        float dx = step/(2*figureCount);
+        float usableWidth = Size.x - 2*Offset - SkipButton.Size.x*1.5f;
+        float dx = usableWidth/(2*figureCount);
         ItemWidth = 2*dx;
         float px = _xmin + dx;
         // Slots past _xmax are dropped. Supply indexes _positions up to Count, so Count must fit
@@ -249,34 +249,34 @@ public class FigurePanel : UnityObject
     {
         // The roll is an integer from 0 to 99, compared against the running totals.
         int chance = Help.Random.Next(0, 100);
-        int tindex = 0;
+        int typeIndex = 0;
         for (int i = 0; i < _figureChanceBorders.Length; i++)
         {
             if (chance < _figureChanceBorders[i])
             {
-                tindex = i;
+                typeIndex = i;
                 break;
             }
         }
-        return (AbstractFigure.FigureType) _figuresTypes.GetValue(tindex);
+        return (AbstractFigure.FigureType) _figuresTypes.GetValue(typeIndex);
     }
 
     public FigureColor GetRandomColor()
     {
-        int cchance = Help.Random.Next(0, 100);
-        int cindex = 0;
+        int chance = Help.Random.Next(0, 100);
+        int colorIndex = 0;
         for (int i = 0; i < _colorChanceBorders.Length; i++)
         {
-            if (cchance < _colorChanceBorders[i])
+            if (chance < _colorChanceBorders[i])
             {
-                cindex = i;
+                colorIndex = i;
                 //Filter enum to avoid none type
-                if (cindex >= 4)
-                    cindex += 1;
+                if (colorIndex >= 4)
+                    colorIndex += 1;
                 break;
             }
         }
-        return (FigureColor) _figureColors.GetValue(cindex);
+        return (FigureColor) _figureColors.GetValue(colorIndex);
     }
 
     protected AbstractFigure CreateAbstractFigure(AbstractFigure.FigureType type, FigureDirection direction,
@@ -343,16 +343,16 @@ public class FigurePanel : UnityObject
         }
         AbstractFigure.FigureType type = GetRandomType();
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
-        FigureColor cind = GetRandomColor();
-        return CreateAbstractFigure(type, dir, cind);
+        FigureColor color = GetRandomColor();
+        return CreateAbstractFigure(type, dir, color);
     }
 
     protected AbstractFigure CreateRandomFigure()
     {
         AbstractFigure.FigureType type = GetRandomType();
         FigureDirection dir = (FigureDirection) _figureDirections.GetValue(Help.Random.Next(0, _figureDirections.Length));
-        FigureColor cind = GetRandomColor();
-        return CreateAbstractFigure(type, dir, cind);
+        FigureColor color = GetRandomColor();
+        return CreateAbstractFigure(type, dir, color);
     }
 
     public void Save(XmlWriter writer)

@@ -159,10 +159,10 @@ internal class HexagonManager : UnityObject
         {
             if (cell != null && cell.Content != null)
             {
-                var f = cell.Content as Figure;
-                if (f)
+                var figure = cell.Content as Figure;
+                if (figure)
                 {
-                    CheckFigure(hexagon, f);
+                    CheckFigure(hexagon, figure);
                 }
             }
         }
@@ -197,8 +197,8 @@ internal class HexagonManager : UnityObject
     public static KSprite GetIcon()
     {
         var icon = new GameObject("icon").AddComponent<KSprite>();
-        const string _spriteName = "target_hexagon";
-        icon.Load("Atlases/UI Data/UI", _spriteName);
+        const string spriteName = "target_hexagon";
+        icon.Load("Atlases/UI Data/UI", spriteName);
         return icon;
     }
 

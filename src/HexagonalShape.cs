@@ -70,22 +70,22 @@ class HexagonalShape : AbstractShape
             // The read index starts delta places back, so each Type moves delta places forward
             // around the ring. For example, with delta 1 the top-left cell takes ring entry 5,
             // which is the bottom-left cell.
-            int number = Cols*Rows - delta;
+            int ringIndex = Cols*Rows - delta;
             for (int i = 0; i < Cols; i++)
             {
-                Shape[0, i].Type = shapeStates[number];
-                number++;
+                Shape[0, i].Type = shapeStates[ringIndex];
+                ringIndex++;
                 // Wraps the read index back to the start of the ring so it never goes past entry
                 // 5.
-                if (number >= shapeStates.Count)
-                    number = 0;
+                if (ringIndex >= shapeStates.Count)
+                    ringIndex = 0;
             }
             for (int i = Cols - 1; i >= 0; i--)
             {
-                Shape[1, i].Type = shapeStates[number];
-                number++;
-                if (number >= shapeStates.Count)
-                    number = 0;
+                Shape[1, i].Type = shapeStates[ringIndex];
+                ringIndex++;
+                if (ringIndex >= shapeStates.Count)
+                    ringIndex = 0;
             }
         }
         // Direction is only recorded after the rotation, so the next call measures its delta from
@@ -175,8 +175,8 @@ class HexagonalShape : AbstractShape
         int fragmentCol = fragment[0].Col;
         int j = 0;
         bool res = true;
-        int hexRows = -1;
-        int hexCols = -1;
+        int firstFullRow = -1;
+        int firstFullCol = -1;
         while (k >= 0)
         {
 
@@ -184,8 +184,8 @@ class HexagonalShape : AbstractShape
             SetShape(direction);
             res = true;
             j = 0;
-            hexRows = -1;
-            hexCols = -1;
+            firstFullRow = -1;
+            firstFullCol = -1;
             for (int row = 0; row < Rows; row++)
             {
                 for (int col = 0; col < Cols; col++)
@@ -194,15 +194,15 @@ class HexagonalShape : AbstractShape
                     {
                         // Remembers the grid position of the first Full cell. Every later Full
                         // cell must sit at the same row and column offset in the fragment.
-                        if (hexRows == -1 || hexCols == -1)
+                        if (firstFullRow == -1 || firstFullCol == -1)
                         {
-                            hexRows = row;
-                            hexCols = col;
+                            firstFullRow = row;
+                            firstFullCol = col;
                         }
                         // The cell has to match position and triangle orientation. j only advances
                         // on Full cells, so it stays within the fragment length checked above.
-                        if (fragment[j].Row != fragmentRow + row - hexRows
-                            || fragment[j].Col != fragmentCol + col - hexCols
+                        if (fragment[j].Row != fragmentRow + row - firstFullRow
+                            || fragment[j].Col != fragmentCol + col - firstFullCol
                             || Shape[row, col].Orientation != fragment[j].Orientation)
                         {
                             res = false;
