@@ -484,7 +484,7 @@ public class CarrouselMenu : KGUI
 	/// </summary>
 	protected void CheckSelectedIndex()
 	{
-		int idx = _selectedIndex;
+		int previousIndex = _selectedIndex;
 		for(int i = 0; i < _positions.Count; i++)
 		{
 			//If center is closer
@@ -492,7 +492,7 @@ public class CarrouselMenu : KGUI
 				this._selectedIndex = i;
 			}
 		}
-		if(idx != this._selectedIndex && SelectedChanged != null)
+		if(previousIndex != this._selectedIndex && SelectedChanged != null)
 		{
 			SelectedChanged(_childs[this._selectedIndex], _selectedIndex);
 		}

@@ -41,10 +41,10 @@ public class FBUserData : IComparable<FBUserData>
 	}
 
 	public override bool Equals(object obj) {
-		FBUserData obj1 = obj as FBUserData;
-		if ((object) obj1 == null)
+		FBUserData other = obj as FBUserData;
+		if ((object) other == null)
 			return false;
-		return this.Id == obj1.Id;
+		return this.Id == other.Id;
 	}
 
 	public override int GetHashCode() {

@@ -350,9 +350,9 @@ public static class FacebookHelper {
                 userFound = true;
             } else {
                 // Ищем пользователя среди лидеров, чтоб не грузить его аватар
-                var l = Leaders != null && Leaders.Count > 0 ? Leaders.Find(item => item.Id == leader.Id) : null;
-                if (l != null) {
-                    leader.Picture = l.Picture;
+                var knownLeader = Leaders != null && Leaders.Count > 0 ? Leaders.Find(item => item.Id == leader.Id) : null;
+                if (knownLeader != null) {
+                    leader.Picture = knownLeader.Picture;
                 }
                 // Грузим картинку, только если она нужна
                 if (leader.Picture == null && i < LEADERBOARD_LENGTH) {

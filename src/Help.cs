@@ -186,36 +186,36 @@ public static class Help
     /// </summary>
     public static Color GetColor(FigureColor targetColor)
     {
-        Color tc = Color.white;
+        Color color = Color.white;
         switch (targetColor)
         {
             case FigureColor.Red:
-                tc = Palette.Orange;        // Red is too hard to distinguish 
+                color = Palette.Orange;        // Red is too hard to distinguish 
                 break;
             case FigureColor.Green:
-                tc = Palette.Green;
+                color = Palette.Green;
                 break;
             case FigureColor.Blue:
-                tc = Palette.Blue;
+                color = Palette.Blue;
                 break;
             case FigureColor.Yellow:
-                tc = Palette.Yellow;
+                color = Palette.Yellow;
                 break;
             case FigureColor.Magenta:
-                tc = Palette.Magenta;
+                color = Palette.Magenta;
                 break;
             case FigureColor.Cyan:
-                tc = Palette.DarkBlue;
+                color = Palette.DarkBlue;
                 break;
             case FigureColor.Violet:
-                tc = Palette.Violet;
+                color = Palette.Violet;
                 break;
             default:
-                tc = Color.white;
+                color = Color.white;
                 break;
         }
 
-        return tc;
+        return color;
     }
 
     /// <summary>

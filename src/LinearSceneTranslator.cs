@@ -59,7 +59,7 @@ public class LinearSceneTranslator : SceneTranslator
         // both 0.5 s moves complete.
         new ActionTransformTarget(NewScene.transform, true).RunAction(
                         new ActionSequence(new ActionEaseExponentialInOut(new ActionPositionBy(new Vector3(delta, 0f, 0f), 0.5f)),
-                                           new ActionCallFunc((IActionTarget fu) => base.AnimateTranslation())));
+                                           new ActionCallFunc((IActionTarget _x) => base.AnimateTranslation())));
     }
 
     #endregion

@@ -299,9 +299,8 @@ public class StartScreen : UnityObject, IBackCatcher
             _hexIcon = new GameObject("hexIcon").AddComponent<KSprite>();
             _hexIcon.Load("Atlases/UI Data/UI", "colored_hex_icon");
             _hexIcon.transform.parent = transform;
-            // The icon sits delta (150) below the top of the target screen; dividing by 1 leaves
-            // delta unchanged.
-            _hexIcon.Position = new Vector3(Help.ScreenCenter.x, Help.TargetScreenSize.y - (delta / 1f), -1f);
+            // The icon sits delta (150) below the top of the target screen.
+            _hexIcon.Position = new Vector3(Help.ScreenCenter.x, Help.TargetScreenSize.y - delta, -1f);
             _hexIcon.Color = Help.GetThemeTextColor();
 
             _hexLabel = new GameObject("hexLabel").AddComponent<KText>();

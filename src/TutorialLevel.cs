@@ -16,7 +16,7 @@ internal class TutorialLevel : Level
     /// A FIFO queue of scripted steps; each step either calls NextAction itself or waits for a
     /// dialog, a tap, a placement or a step count.
     /// </summary>
-    private Queue<System.Action> _actionStack;
+    private Queue<System.Action> _actionQueue;
 
     private HandPointer _handPointer;
 
@@ -50,7 +50,7 @@ internal class TutorialLevel : Level
 
     public override void Load(XmlReader reader)
     {
-        _actionStack = new Queue<System.Action>();
+        _actionQueue = new Queue<System.Action>();
 
         // The base reader stops at the Tutorial element; script elements are read from there to
         // the end.
@@ -69,7 +69,7 @@ internal class TutorialLevel : Level
 
                         string title = reader.GetAttribute("title");
                         string text = reader.GetAttribute("text");
-                        _actionStack.Enqueue(delegate
+                        _actionQueue.Enqueue(delegate
                         {
                             SceneController.Instance.DialogsPool.ShowDialog(
                                 TutorialDialog.CreateDialog(GetTutorColor(), title, text,
@@ -82,7 +82,7 @@ internal class TutorialLevel : Level
                     case "Handpointer":
                         string start = reader.GetAttribute("start");
                         string end = reader.GetAttribute("end");
-                        _actionStack.Enqueue(delegate
+                        _actionQueue.Enqueue(delegate
                                                  {
                                                      CreateHandpointer(start, end);
                                                  });
@@ -95,7 +95,7 @@ internal class TutorialLevel : Level
                         break;
                     case "WaitForStep":
                         int step = int.Parse(reader.GetAttribute("step"));
-                        _actionStack.Enqueue(delegate
+                        _actionQueue.Enqueue(delegate
                                                  {
                                                      _expectedStep = step;
                                                  });
@@ -136,12 +136,12 @@ internal class TutorialLevel : Level
         {
             Destroy(_handPointer.gameObject);
         }
-        if (_actionStack.Count == 0)
+        if (_actionQueue.Count == 0)
         {
             UnlockAll();
             return;
         }
-        System.Action action = _actionStack.Dequeue();
+        System.Action action = _actionQueue.Dequeue();
         action();
     }
 
@@ -217,11 +217,11 @@ internal class TutorialLevel : Level
         {
             case "Figure":
                 int figInd = int.Parse(parts[1]);
-                var figureL = FigureStack.GetFigure(figInd);
+                var figure = FigureStack.GetFigure(figInd);
                 // Placing this figure also advances the script. A handler left by an earlier pointer
                 // at the figure is taken off first, so a placement advances it once.
-                figureL.Placed -= new System.Action(NextAction);
-                figureL.Placed += new System.Action(NextAction);
+                figure.Placed -= new System.Action(NextAction);
+                figure.Placed += new System.Action(NextAction);
 
                 return FigureStack.GetFigure(figInd).gameObject;
             case "Field":
@@ -242,9 +242,9 @@ internal class TutorialLevel : Level
         {
             case "Figure":
                 int figInd = int.Parse(parts[1]);
-                var figureL = FigureStack.GetFigure(figInd);
-                figureL.Placed -= new System.Action(NextAction);
-                figureL.Placed += new System.Action(NextAction);
+                var figure = FigureStack.GetFigure(figInd);
+                figure.Placed -= new System.Action(NextAction);
+                figure.Placed += new System.Action(NextAction);
 
                 return FigureStack.GetFigurePosition(figInd);
             case "Field":
@@ -261,7 +261,7 @@ internal class TutorialLevel : Level
         var target = reader.GetAttribute("target");
         if (target == "Figure_Rotate")
         {
-            _actionStack.Enqueue(delegate
+            _actionQueue.Enqueue(delegate
                                      {
                                          FigureStack.LockFiguresRotate(true);
                                          NextAction();
@@ -271,7 +271,7 @@ internal class TutorialLevel : Level
 
         if (target == "Figure_Move")
         {
-            _actionStack.Enqueue(delegate
+            _actionQueue.Enqueue(delegate
             {
                 FigureStack.LockFiguresMove(true);
                 NextAction();
@@ -280,7 +280,7 @@ internal class TutorialLevel : Level
         }
         if (target == "Skip")
         {
-            _actionStack.Enqueue(delegate
+            _actionQueue.Enqueue(delegate
             {
                 Gameplay.Instance.CurLevel.FigureStack.LockSkipButton(true);
                 NextAction();
@@ -304,7 +304,7 @@ internal class TutorialLevel : Level
             {
                 int row = int.Parse(reader.GetAttribute("row"));
                 int col = int.Parse(reader.GetAttribute("col"));
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              Field.Unlock(row, col);
                                              NextAction();
@@ -312,7 +312,7 @@ internal class TutorialLevel : Level
             }
             else
             {
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              Field.Lock(false);
                                              NextAction();
@@ -324,7 +324,7 @@ internal class TutorialLevel : Level
             if (reader.AttributeCount > 1)
             {
                 int ind = int.Parse(reader.GetAttribute("ind"));
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              FigureStack.LockFiguresMove(false, ind);
                                              NextAction();
@@ -332,7 +332,7 @@ internal class TutorialLevel : Level
             }
             else
             {
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              FigureStack.LockFiguresMove(false);
                                              NextAction();
@@ -344,7 +344,7 @@ internal class TutorialLevel : Level
             if (reader.AttributeCount > 1)
             {
                 int ind = int.Parse(reader.GetAttribute("ind"));
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              FigureStack.LockFiguresRotate(false, ind);
                                              NextAction();
@@ -352,7 +352,7 @@ internal class TutorialLevel : Level
             }
             else
             {
-                _actionStack.Enqueue(delegate
+                _actionQueue.Enqueue(delegate
                                          {
                                              FigureStack.LockFiguresRotate(false);
                                              NextAction();
@@ -361,7 +361,7 @@ internal class TutorialLevel : Level
         }
         else if (target == "Skip")
         {
-            _actionStack.Enqueue(delegate
+            _actionQueue.Enqueue(delegate
             {
                 Gameplay.Instance.CurLevel.FigureStack.LockSkipButton(false);
                 NextAction();

@@ -557,22 +557,22 @@ public class ResultDialog : BaseDialog
 
     private KSlicedSprite LoadResultBlock(string title, int result, Color color, Color titleColor, bool withMedal = false)
     {
-        KSlicedSprite panel = new GameObject("block_" + title).AddComponent<KSlicedSprite>();
-        panel.Color = color;
-        panel.Load("Atlases/UI Data/UI", "Rect");
-        panel.Size = new Vector2(DIALOG_WIDTH / 2, 200);
+        KSlicedSprite block = new GameObject("block_" + title).AddComponent<KSlicedSprite>();
+        block.Color = color;
+        block.Load("Atlases/UI Data/UI", "Rect");
+        block.Size = new Vector2(DIALOG_WIDTH / 2, 200);
         KText titleLabel = new GameObject("title").AddComponent<KText>();
         titleLabel.FontPath = "Fonts/Nunito-Regular";
         titleLabel.FontSize = 35;
         titleLabel.Color = titleColor;
         titleLabel.Text = title;
         titleLabel.Load();
-        titleLabel.transform.parent = panel.transform;
-        titleLabel.Position = new Vector3(0, panel.Size.y / 2 - titleLabel.Size.y + 7, -12);
+        titleLabel.transform.parent = block.transform;
+        titleLabel.Position = new Vector3(0, block.Size.y / 2 - titleLabel.Size.y + 7, -12);
         titleLabel.Layer = LAYER;
         KSprite scoreIcon = new GameObject("icon").AddComponent<KSprite>();
         scoreIcon.Load("Atlases/UI Data/UI", "score_icon");
-        scoreIcon.transform.parent = panel.transform;
+        scoreIcon.transform.parent = block.transform;
         scoreIcon.Position = new Vector3(0, 7, -1);
         scoreIcon.Layer = LAYER;
         scoreIcon.Color = titleColor;
@@ -582,30 +582,30 @@ public class ResultDialog : BaseDialog
         scoreLabel.Color = titleColor;
         scoreLabel.Text = result.ToString();
         scoreLabel.Load();
-        scoreLabel.transform.parent = panel.transform;
-        scoreLabel.Position = new Vector3(scoreIcon.Position.x, scoreLabel.Size.y / 2 - panel.Size.y / 2 + 20, -12);
+        scoreLabel.transform.parent = block.transform;
+        scoreLabel.Position = new Vector3(scoreIcon.Position.x, scoreLabel.Size.y / 2 - block.Size.y / 2 + 20, -12);
         scoreLabel.Layer = LAYER;
         if (withMedal)
         {
             KSprite medalIcon = new GameObject("medal").AddComponent<KSprite>();
             medalIcon.Load("Atlases/UI Data/UI", "medal_icon");
-            medalIcon.transform.parent = panel.transform;
+            medalIcon.transform.parent = block.transform;
             // The medal is centred on the block's left edge, overlapping the block's border by
             // about three quarters of its height.
-            medalIcon.Position = new Vector3(-panel.Size.x / 2, panel.Size.y / 2 - medalIcon.Size.y / 4, -1);
+            medalIcon.Position = new Vector3(-block.Size.x / 2, block.Size.y / 2 - medalIcon.Size.y / 4, -1);
             medalIcon.Layer = LAYER;
         }
-        return panel;
+        return block;
     }
 
     private KGUI CreateFBLeaderboard()
     {
-        int userScores = GameData.Instance.BestScore;
+        int bestScore = GameData.Instance.BestScore;
         // The stored best score is pushed to Facebook only when it beats the user's Facebook
         // score, so a lower local value never overwrites it.
-        if (FacebookHelper.User != null && FacebookHelper.User.Score < userScores)
+        if (FacebookHelper.User != null && FacebookHelper.User.Score < bestScore)
         {
-            FacebookHelper.User.Score = userScores;
+            FacebookHelper.User.Score = bestScore;
             FacebookHelper.SubmitScores(-1, null);
         }
         KGUI backPanel = new GameObject("leaderboard").AddComponent<KGUI>();
@@ -617,7 +617,7 @@ public class ResultDialog : BaseDialog
         {
             // Without Facebook leaders, the player's own entry plus three bots fills the four
             // slots.
-            data.Add(BotManager.Instance.GetUser(userScores));
+            data.Add(BotManager.Instance.GetUser(bestScore));
             data.AddRange(BotManager.Instance.GetLiders(3));
         }
         else

@@ -52,8 +52,8 @@ namespace UnityEngine
             {
                 return "sprite none " + DescribeFormat.Color(color);
             }
-            string name = sprite.name.Length == 0 ? "texture" : sprite.name;
-            return "sprite " + name + " " + DescribeFormat.Size(sprite.rect.size.x, sprite.rect.size.y) + " " + DescribeFormat.Color(color);
+            string spriteName = sprite.name.Length == 0 ? "texture" : sprite.name;
+            return "sprite " + spriteName + " " + DescribeFormat.Size(sprite.rect.size.x, sprite.rect.size.y) + " " + DescribeFormat.Color(color);
         }
     }
 
